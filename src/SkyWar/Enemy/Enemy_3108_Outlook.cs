@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace SkyWar.Enemy
+{
+	/// <summary>
+	/// Uses the shared air-enemy look unchanged.
+	/// </summary>
+	public class Enemy_3108_Outlook : Enemy_AirOutlook
+	{
+		public Enemy_3108_Outlook()
+		{
+		}
+	}
+}
