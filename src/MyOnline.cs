@@ -1,11 +1,9 @@
 using UnityEngine;
-using Events;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
 
-using fastJSON;
 
 
 public class MyOnline : MonoBehaviour

@@ -34,6 +34,8 @@ public class SpawnEnemies : MonoBehaviour
 
     public bool IsLast;
 
+    public int EnemyCount { get { return idEnemies.Count; } }
+
     public System.Action onSpawnEnded;
 
     public System.Action<GameObject> onSpawnEnemy;

@@ -35,10 +35,10 @@ namespace SpaceShooter.Player
                 playerQueue[i] = PlayerSavedDatas.GetPlaneSlot(i);
             }
 
-            // A non-zero trial id replaces only the first slot.
-            if (GP_Manager.idTryPlayer != 0)
+            // A trial plane replaces only the first slot.
+            if (GP_Manager.tryModePlayer)
             {
-                playerQueue[0] = GP_Manager.idTryPlayer;
+                playerQueue[0] = GP_Manager.tryId;
             }
 
             if (parentPlayers.childCount != 3)

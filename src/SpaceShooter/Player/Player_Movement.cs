@@ -1,4 +1,5 @@
 using Observer;
+using SkyWar;
 using SpaceShooter.GP;
 using UnityEngine;
 
@@ -93,7 +94,7 @@ namespace SpaceShooter.Player
 
         private void OnBegan(object obj)
         {
-            if (!GP_Manager.IsPaused && !GP_Manager.GameOver)
+            if (!GP_Manager.gamePaused && !GP_Manager.gameOver)
             {
                 position = (Vector3)obj;
 
@@ -114,7 +115,7 @@ namespace SpaceShooter.Player
 
         private void OnEnded(object obj)
         {
-            if (!GP_Manager.IsPaused && !GP_Manager.GameOver)
+            if (!GP_Manager.gamePaused && !GP_Manager.gameOver)
             {
                 position = (Vector3)obj;
                 velX = 0;
@@ -125,7 +126,7 @@ namespace SpaceShooter.Player
 
         private void OnMoved(object obj)
         {
-            if (!GP_Manager.IsPaused && !GP_Manager.GameOver)
+            if (!GP_Manager.gamePaused && !GP_Manager.gameOver)
             {
                 position = (Vector3)obj + offset;
                 // deltaTime is already scaled, so timeScale reduces the step twice, and Lerp
@@ -151,7 +152,7 @@ namespace SpaceShooter.Player
         void FixedUpdate()
         {
             // Pausing or game over freezes timeScale at its current value.
-            if (!GP_Manager.IsPaused && !GP_Manager.GameOver)
+            if (!GP_Manager.gamePaused && !GP_Manager.gameOver)
             {
                 if (isHoldPlayer)
                 {
