@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A fresh engine for each test, which fails if a script threw.
+    /// </summary>
+    public abstract class EngineTest : IDisposable
+    {
+        protected EngineTest()
+        {
+            EngineHost.Reset();
+        }
+
+        public virtual void Dispose()
+        {
+            Assert.Empty(EngineHost.Errors.Select(e => e.ToString()));
+        }
+
+        /// <summary>
+        /// An object with the component, under parent, its serialized fields set as a scene's
+        /// would be, in pairs of name and value.
+        /// </summary>
+        protected static T Make<T>(Transform parent = null, bool active = true, params object[] fields) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            if (parent != null) go.transform.SetParent(parent, false);
+            var c = go.GetComponent<T>() ?? go.AddComponent<T>();
+            for (int i = 0; i < fields.Length; i += 2) EngineHost.Set(c, (string)fields[i], fields[i + 1]);
+            go.SetActive(active);
+            return c;
+        }
+
+        protected static T Add<T>(GameObject go, params object[] fields) where T : Component
+        {
+            var c = go.AddComponent<T>();
+            for (int i = 0; i < fields.Length; i += 2) EngineHost.Set(c, (string)fields[i], fields[i + 1]);
+            return c;
+        }
+
+        protected static T Get<T>(object target, string field)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                    | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f != null) return (T)f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+    }
+}
