@@ -50,9 +50,9 @@ public class BoardManager : MonoBehaviour
         if (board == null) return;
         if (e.mode == LoadBoardMode.Single)
         {
-            foreach (var other in opened.ToArray())
+            foreach (var other in boards)
             {
-                if (other != board && other != null && other.gameObject.activeSelf) other.CloseBoard();
+                if (other.board != board && other.board.gameObject.activeSelf) other.board.CloseBoard();
             }
             opened.Clear();
         }

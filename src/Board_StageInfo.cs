@@ -158,6 +158,7 @@ public class Board_StageInfo : Board
         if (GameDatas.Energy >= GetEnergyCost() && !isLoading)
         {
             isLoading = true;
+            GameStates.SetTutorialCompleted((int)TutorialGuide.TutorialStep.TutStage1_Play);
             // The clamp keeps energy from going below zero.
             GameDatas.Energy = Mathf.Max(0, GameDatas.Energy - GetEnergyCost());
 
@@ -207,6 +208,7 @@ public class Board_StageInfo : Board
             if (!GameStates.IsTutorialCompleted((int)TutorialGuide.TutorialStep.TutStage1_ChangeStageLevel))
             {
                 PointerManager.instance.HidePointer();
+                GameStates.SetTutorialCompleted((int)TutorialGuide.TutorialStep.TutStage1_ChangeStageLevel);
             }
 
             this.PostEvent(EventID.OpenBoard, new BoardEvent(BoardID.BoardMaps, LoadBoardMode.Single));

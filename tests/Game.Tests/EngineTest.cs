@@ -15,6 +15,22 @@ namespace Game.Tests
         protected EngineTest()
         {
             EngineHost.Reset();
+            language.LanguageManager.language = language.Language.English;
+        }
+
+        /// <summary>
+        /// The Menu scene, loaded as the example host loads it.
+        /// </summary>
+        protected static Example.MenuScene.Menu LoadMenu()
+        {
+            Example.MenuScene.Menu menu = null;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name == "Menu") menu = Example.MenuScene.Build();
+            };
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+            EngineHost.Frame();
+            return menu;
         }
 
         public virtual void Dispose()
