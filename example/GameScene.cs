@@ -17,6 +17,16 @@ namespace Example
             return script;
         }
 
+        public static Board_Victory Victory()
+        {
+            var victory = Node("BoardVictory", null, false);
+            var rewards = Node("Rewards", victory.transform);
+            var boxes = Node("Boxes", rewards.transform);
+            MenuScene.Box(boxes.transform);
+            return Add<Board_Victory>(victory, "btnHome", Node("Home", victory.transform),
+                "stageRewards", Add<Stage_Rewards>(rewards, "parentBonus", boxes.transform, "listSprites", Many(8, i => Art("Reward" + i))));
+        }
+
         public static Board_Reborn Reborn()
         {
             var reborn = Node("BoardReborn");
