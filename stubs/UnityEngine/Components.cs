@@ -105,9 +105,21 @@ namespace UnityEngine
         public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
     }
 
+    /// <summary>No particles are drawn: the stream reaches startSpeed × the longest lifetime along
+    /// the object's up, and each fixed step sends OnParticleCollision(other) to the object for every
+    /// collider outside its own hierarchy that the stream crosses.</summary>
     public class ParticleSystem : Component
     {
         MinMaxCurve lifetime = new MinMaxCurve(5, 5);
+        public float startSpeed = 5;
+
+        internal void Step()
+        {
+            if (!gameObject.activeInHierarchy) return;
+            Vector2 from = transform.position, to = from + (Vector2)(transform.rotation * Vector3.up) * (startSpeed * lifetime.constantMax);
+            foreach (var hit in Physics2D.LinecastAll(from, to))
+                if (hit.transform.root != transform.root && hit.collider.Live(-1)) gameObject.SendMessage("OnParticleCollision", hit.collider.gameObject);
+        }
 
         public MainModule main { get { return new MainModule(this); } }
 

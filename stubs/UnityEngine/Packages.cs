@@ -45,13 +45,29 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    /// <summary>Listeners added in code, and persistent ones (a target and a method name) that the
+    /// scene saves and Instantiate points at the copies.</summary>
+    [System.Serializable]
     public class UnityEvent
     {
+        [System.Serializable]
+        internal class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+        }
+
+        [SerializeField] internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
-        public void Invoke() { foreach (var call in listeners.ToArray()) call(); }
+        public void Invoke()
+        {
+            foreach (var call in persistentCalls.ToArray())
+                if (call.target != null) call.target.GetType().GetMethod(call.methodName, new System.Type[0]).Invoke(call.target, null);
+            foreach (var call in listeners.ToArray()) call();
+        }
     }
 }
 

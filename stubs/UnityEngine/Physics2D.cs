@@ -135,14 +135,20 @@ namespace UnityEngine
 
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
         {
-            var best = new RaycastHit2D();
-            float bestT = float.MaxValue;
+            var hits = LinecastAll(start, end, layerMask);
+            return hits.Length > 0 ? hits[0] : new RaycastHit2D();
+        }
+
+        /// <summary>Every collider the segment enters, nearest first.</summary>
+        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = -1)
+        {
+            var hits = new List<(float, RaycastHit2D)>();
             foreach (var c in Colliders(layerMask))
             {
                 float t = Entry(Of(c), start, end);
-                if (t >= 0 && t < bestT) { bestT = t; best = new RaycastHit2D { collider = c, point = start + (end - start) * t }; }
+                if (t >= 0) hits.Add((t, new RaycastHit2D { collider = c, point = start + (end - start) * t }));
             }
-            return best;
+            return hits.OrderBy(h => h.Item1).Select(h => h.Item2).ToArray();
         }
 
         /// <summary>Where along start→end (0 to 1) the segment enters the shape, or -1.</summary>
@@ -193,6 +199,8 @@ namespace UnityEngine
                     if (a.Live(-1) && b.Live(-1)) b.gameObject.SendMessage("OnTriggerEnter2D", a);
                 }
             touching = now;
+            foreach (var go in Runtime.objects.ToArray())
+                foreach (var system in go.GetComponents<ParticleSystem>()) system.Step();
         }
 
         internal static void Reset() { touching.Clear(); }

@@ -10,6 +10,7 @@ namespace SkyWar.Enemy
 
         private void OnEnable()
         {
+            StartCoroutine(BossInComing());
         }
 
         /// <summary>

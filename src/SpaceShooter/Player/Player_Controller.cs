@@ -1,3 +1,4 @@
+using Observer;
 using SkyWar;
 using SpaceShooter.GP;
 using System.Collections.Generic;
@@ -54,6 +55,7 @@ namespace SpaceShooter.Player
             if (index != indexPlayer)
             {
                 indexPlayer = index;
+                this.PostEvent(EventID.GPChangePlanes, index);
                 for (var i = parentPlayers.childCount - 1; i >= 0; i--)
                 {
                     // An out-of-range index is still stored, but no child changes, so the previous
@@ -69,7 +71,7 @@ namespace SpaceShooter.Player
 
         public void OnPressButtonUseItem(int index)
         {
-
+            this.PostEvent(EventID.UseItems, index);
         }
 
         private void SetDroneStart()

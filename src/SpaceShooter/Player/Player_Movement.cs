@@ -90,6 +90,9 @@ namespace SpaceShooter.Player
 
         private void RemoveListeners()
         {
+            this.RemoveListener(EventID.OnTouchDown, OnBegan);
+            this.RemoveListener(EventID.OnTouchUp, OnEnded);
+            this.RemoveListener(EventID.OnTouchMove, OnMoved);
         }
 
         private void OnBegan(object obj)
