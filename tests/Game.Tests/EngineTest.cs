@@ -16,6 +16,29 @@ namespace Game.Tests
         {
             EngineHost.Reset();
             language.LanguageManager.language = language.Language.English;
+            SkyWar.GP_Manager.tryModePlayer = SkyWar.GP_Manager.tryModeDrone = false;
+            SpaceShooter.Player.Player_Ingame.IsPowerUp = SpaceShooter.Player.Player_Ingame.IsOnShield = false;
+        }
+
+        /// <summary>
+        /// The Game scene of a stage, run until the stage has started (or its tutorial waits).
+        /// </summary>
+        protected static Example.GameScene.Game LoadGame(int stage = 1, int level = 0)
+        {
+            SkyWar.GP_Manager.stageIndex = stage;
+            SkyWar.GP_Manager.stageLevel = level;
+            var game = Example.GameScene.Build();
+            for (int i = 0; i < 300 && !SkyWar.GP_Manager.gameStarted && !SkyWar.GameTutorial.inTut; i++) EngineHost.Frame();
+            return game;
+        }
+
+        /// <summary>
+        /// The finger, held or lifted, over a world point, for one frame.
+        /// </summary>
+        protected static void Touch(bool held, float x, float y)
+        {
+            EngineHost.SetMouse(held, new Vector3((x / 5.4f + 1) / 2 * 1080, (y / 9.6f + 1) / 2 * 1920, 0));
+            EngineHost.Frame();
         }
 
         /// <summary>
