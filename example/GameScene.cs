@@ -34,20 +34,20 @@ namespace Example
             public GP_StageQuests quests;
             public Transform enemies;
             public List<SpawnEnemies> spawners;
+            public List<ObjectPool> prefabs;
+            public AudioManager audio;
         }
 
         public static Game Build()
         {
             var loading = Node("Loading");
             Add<LoadingManager>(loading, "animator", Add<Animator>(loading));
-            Add<AudioManager>(Node("Audio"), "musicSource", Child<AudioSource>("Music", null), "soundSource", Child<AudioSource>("Sound", null));
+            var audio = Add<AudioManager>(Node("Audio"), "musicSource", Child<AudioSource>("Music", null), "soundSource", Child<AudioSource>("Sound", null));
             var camera = Child<Camera>("CameraPlayer", null);
             camera.transform.position = new Vector3(0, 0, -10);
             Add<VibrateCamera>(camera.gameObject);
             var map = Child<MapController>("Map", null, true, "speed", 0.5f);
-            Pool();
-
-            var game = new Game();
+            var game = new Game { prefabs = Pool(), audio = audio };
             var tutorial = Node("Tutorial");
             game.tutorial = Add<GameTutorial>(tutorial, "hint", Node("Hint", tutorial.transform, false));
             var pauseButton = Node("PauseButton");
@@ -158,7 +158,7 @@ namespace Example
         /// <summary>
         /// The pool and its prefabs.
         /// </summary>
-        private static void Pool()
+        private static List<ObjectPool> Pool()
         {
             var prefabs = new List<ObjectPool>
             {
@@ -176,18 +176,19 @@ namespace Example
             prefabs.Add(warning);
             foreach (var prefab in prefabs) Validate(prefab.transform);
             Add<PoolingManager>(Node("Pool"), "prefabs", prefabs);
+            return prefabs;
         }
 
         /// <summary>
         /// The editor's OnValidate pass over a prefab, which fills the references its scripts cache.
         /// </summary>
-        private static void Validate(Transform t)
+        public static void Validate(Transform t)
         {
             t.gameObject.SendMessage("OnValidate");
             foreach (Transform child in t) Validate(child);
         }
 
-        private static ObjectPool Prefab(int id, params System.Type[] scripts)
+        public static ObjectPool Prefab(int id, params System.Type[] scripts)
         {
             var go = Node("Prefab" + id, null, false);
             foreach (var script in scripts) go.AddComponent(script);
@@ -200,7 +201,7 @@ namespace Example
             var t = plane.transform;
             var ship = Node("Ship", t);
             ship.layer = LayerPlayer;
-            Add<CircleCollider2D>(ship, "radius", 0.5f);
+            Add<CircleCollider2D>(ship, "radius", 0.5f, "isTrigger", true);
             Node("Art", ship.transform);
             var ui = Node("UI", t);
             var move = Add<Player_Movement>(ship, "playerIngame", ship.transform, "speed", 10f, "tilt", 4f,
@@ -241,7 +242,7 @@ namespace Example
         /// The parts every enemy has: health, controller and look on the root, its collider there
         /// too, its body first, its health bar below.
         /// </summary>
-        private static ObjectPool Enemy(int id, float health)
+        public static ObjectPool Enemy(int id, float health)
         {
             var enemy = Prefab(id, typeof(Sub_Enemy));
             var go = enemy.gameObject;
@@ -253,12 +254,12 @@ namespace Example
             return enemy;
         }
 
-        private static Enemy_Controller Controller<T>(GameObject go, float power) where T : Enemy_Controller
+        public static Enemy_Controller Controller<T>(GameObject go, float power) where T : Enemy_Controller
         {
             return Add<T>(go, "targetLayer", (LayerMask)(1 << LayerPlayer), "power", power);
         }
 
-        private static void Hittable(GameObject go, Collider2D collider, Enemy_Controller controller)
+        public static void Hittable(GameObject go, Collider2D collider, Enemy_Controller controller)
         {
             var appear = new UnityEvent();
             EngineHost.Listen(appear, controller, "Appear");

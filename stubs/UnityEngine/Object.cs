@@ -13,10 +13,11 @@ namespace UnityEngine
         internal bool isDestroyed;
         string _name;
 
+        /// <summary>A component's name is its object's.</summary>
         public string name
         {
-            get { return _name ?? GetType().Name; }
-            set { _name = value; }
+            get { return this is Component c && c.gameObject != null ? c.gameObject.name : _name ?? GetType().Name; }
+            set { if (this is Component c && c.gameObject != null) c.gameObject.name = value; else _name = value; }
         }
 
         public static bool operator ==(Object a, Object b)

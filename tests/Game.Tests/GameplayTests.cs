@@ -19,6 +19,7 @@ namespace Game.Tests
         {
             var game = LoadGame();
             game.manager.player.GetComponent<IPlayerAction>().ActionLockTime(float.MaxValue);
+            game.manager.player.transform.GetChild(0).position = new Vector3(4.8f, -8.5f, 5);
             Player_Ingame.IsOnShield = true;
             var spawned = new List<GameObject>();
             var missed = new List<object>();

@@ -124,6 +124,15 @@ namespace SkyWar.Enemy
     /// </summary>
     public class Tank_Controller : Enemy_Controller
     {
+        /// <summary>
+        /// A ground enemy appears unarmed; its movement starts the attack.
+        /// </summary>
+        public override void Appear()
+        {
+            base.Appear();
+            StopAttack();
+        }
+
         public void StopAttack()
         {
             GetComponent<Enemy_Attack>().Stop();
@@ -153,6 +162,20 @@ namespace SkyWar.Enemy
         {
             // Alive from the pool on, until killed.
             health = startHealth;
+            controller = GetComponent<Enemy_Controller>();
+        }
+
+        /// <summary>
+        /// Running into the player: the player takes the enemy's power and the enemy dies.
+        /// </summary>
+        private void OnTriggerEnter2D(Collider2D other)
+        {
+            if (!IsAlive() || (controller.TargetLayer & (1 << other.gameObject.layer)) == 0) return;
+            var player = other.GetComponentInParent<IDamageable>();
+            if (player == null) return;
+            player.TakeDamage(new Damager(controller.Power));
+            health = 0;
+            controller.DieWhenHitPlayer();
         }
 
         public void Init()
@@ -176,7 +199,6 @@ namespace SkyWar.Enemy
         {
             if (!IsAlive() || (invulnerable && !ignoreInvincible)) return;
             health = Mathf.Max(0, health - damager.damage);
-            if (controller == null) controller = GetComponent<Enemy_Controller>();
             if (controller.healthScript != null) controller.healthScript.SetHpBar(health / startHealth);
             if (health <= 0) Destroyed();
         }
