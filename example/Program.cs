@@ -25,8 +25,9 @@ namespace Example
                 else game = GameScene.Build();
                 Reporter.Watch(game);
             };
-            // A returning player's save: some coins for the stage info's shop.
+            // A returning player's save: some coins for the stage info's shop, and a drone.
             GameDatas.Coins = 500;
+            SavePrefs.SetInt("DroneSlot_0", 2001);
             Console.WriteLine(string.Format("energy {0}, coins {1}", GameDatas.Energy, GameDatas.Coins));
             SceneManager.LoadScene("Menu");
             EngineHost.Frame();
@@ -127,6 +128,7 @@ namespace Example
             reporter.RegisterListener(EventID.GPChangePlanes, e => Console.WriteLine("plane slot " + e + " asked for"));
             reporter.RegisterListener(EventID.OnEnemyDie, e => Console.WriteLine("enemy " + e + " killed"));
             reporter.RegisterListener(EventID.OnEnemyMiss, e => Console.WriteLine("enemy " + e + " missed"));
+            reporter.RegisterListener(EventID.CollectCoins, e => Console.WriteLine("coins collected: " + (GP_Manager.coins + (int)e)));
             reporter.RegisterListener(EventID.OnPlayerDie, e => Console.WriteLine("plane down"));
             reporter.RegisterListener(EventID.OnVictory, e => Console.WriteLine("last wave gone, goals met: " + GP_StageQuests.instance.IsQuestCompleted()));
             reporter.RegisterListener(EventID.OnFailed, e => Console.WriteLine("stage failed"));

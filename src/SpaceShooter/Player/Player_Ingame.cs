@@ -54,8 +54,8 @@ namespace SpaceShooter.Player
             Ship.position = start - new Vector3(0, 7, 0);
             Fly(start, () =>
             {
-                if (done != null) done();
                 Control(!dead);
+                if (done != null) done();
             });
         }
 

@@ -1,0 +1,239 @@
+using System.Collections.Generic;
+using Example;
+using Observer;
+using SkyWar;
+using SkyWar.Enemy;
+using SpaceShooter.Player;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The player's planes and drones, and the stage flow of GP_Manager.
+    /// </summary>
+    public class PlayerTests : EngineTest
+    {
+        private GameScene.Game game;
+        private readonly List<EventID> posted = new List<EventID>();
+
+        private void Stage(bool quiet = true)
+        {
+            game = LoadGame();
+            game.waves.gameObject.SetActive(false);
+            if (quiet) Ship.GetComponent<Player_Movement>().enabled = false;
+            foreach (var id in new[] { EventID.OnFailed, EventID.OnPlayerTakeDamage })
+                game.manager.RegisterListener(id, e => posted.Add(id));
+        }
+
+        private GameObject Plane { get { return game.manager.player; } }
+        private Transform Ship { get { return Plane.transform.GetChild(0); } }
+        private float Health { get { return Get<float>(Plane.GetComponent<Player_Ingame>(), "health"); } }
+        private string Sound { get { return Get<AudioSource>(game.audio, "soundSource").clip.name; } }
+
+        private static void SaveDrones()
+        {
+            SavePrefs.SetInt("DroneSlot_0", 2001);
+            SavePrefs.SetInt("DroneSlot_1", 2001);
+        }
+
+        [Fact]
+        public void AStageShowsItsBackdropFliesThePlaneInWithItsDronesAndStarts()
+        {
+            SaveDrones();
+            GP_Manager.stageIndex = 7;
+            game = GameScene.Build();
+            float scaleAtStart = -1;
+            game.manager.RegisterListener(EventID.OnStartGame, e => scaleAtStart = Time.timeScale);
+            var backdrops = Get<GameObject[]>(game.manager, "listEffectMaps");
+            Assert.Equal(new[] { false, true, false, false, false }, System.Array.ConvertAll(backdrops, b => b.activeSelf));
+            EngineHost.Run(0.7f);
+            Assert.True(Ship.position.y < -5.5f);
+            Assert.False(GP_Manager.gameStarted);
+            Assert.StartsWith("Bgm_Game ", Get<AudioSource>(game.audio, "musicSource").clip.name);
+            EngineHost.Run(1f);
+            Assert.True(GP_Manager.gameStarted);
+            Assert.Equal(1f, scaleAtStart);
+            Assert.Equal(new Vector3(0, -5, 5), Ship.position);
+            var drones = new List<Transform> { Plane.transform.GetChild(2), Plane.transform.GetChild(3) };
+            Assert.Equal(new[] { new Vector3(-3, -1, 0), new Vector3(3, -1, 0) }, drones.ConvertAll(d => d.localPosition));
+            Assert.True(Get<bool>(drones[0].GetComponent<Player_Drone>(), "running"));
+        }
+
+        [Fact]
+        public void TheBarSwapsInTheSecondPlaneWhereTheShipWasWithTheDrones()
+        {
+            SaveDrones();
+            Stage(false);
+            var old = Plane;
+            Ship.position = new Vector3(2, -3, 5);
+            game.planeBar.OnPressButtonChangeTypePlayer(1);
+            EngineHost.Frame();
+            Assert.Equal("Prefab9012(Clone)", old.transform.GetChild(old.transform.childCount - 1).name);
+            EngineHost.Run(0.3f);
+            Assert.NotSame(old, Plane);
+            Assert.False(old.activeSelf);
+            Assert.Equal(1002, Plane.GetComponent<ObjectPool>().id);
+            Assert.Equal(new Vector3(2, -3, 5), Ship.position);
+            Assert.Equal(new Vector3(3, -1, 0), Plane.transform.GetChild(3).localPosition);
+            float health = Health;
+            Plane.GetComponent<IDamageable>().TakeDamage(new Damager(10));
+            Assert.Equal(health, Health);
+
+            var oldShip = old.transform.GetChild(0);
+            Vector3 oldAt = oldShip.position;
+            for (int i = 0; i < 60; i++) Touch(true, -3, 0);
+            Assert.Equal(oldAt, oldShip.position);
+            Assert.True(Ship.position.x < 0);
+            var swapped = Plane;
+            game.planeBar.OnPressButtonChangeTypePlayer(1);
+            EngineHost.Run(0.5f);
+            Assert.Same(swapped, Plane);
+        }
+
+        [Fact]
+        public void HeldItemsPowerUpAndShieldThePlaneOnceEach()
+        {
+            GameDatas.ItemPowerup = 1;
+            GameDatas.ItemShield = 1;
+            Stage();
+            game.planeBar.OnPressButtonUseItem(0);
+            game.planeBar.OnPressButtonUseItem(1);
+            Assert.True(Player_Ingame.IsPowerUp && Player_Ingame.IsOnShield);
+            Assert.Equal(new[] { 0, 0 }, new[] { GameDatas.ItemPowerup, GameDatas.ItemShield });
+            Plane.GetComponent<IDamageable>().TakeDamage(new Damager(10));
+            Assert.Equal(100f, Health);
+            EngineHost.Run(10.5f);
+            game.planeBar.OnPressButtonUseItem(0);
+            Assert.False(Player_Ingame.IsPowerUp || Player_Ingame.IsOnShield);
+        }
+
+        [Fact]
+        public void EnemyShotsAndTheLaserHurtThePlaneAndBreakTheCombo()
+        {
+            Stage();
+            var gunner = PoolingManager.GetObject(3001, new Vector3(0, 0, 6));
+            gunner.SetActive(true);
+            EngineHost.Run(3f);
+            Assert.Equal(90f, Health);
+            gunner.SetActive(false);
+            Assert.Equal("Combo lost", Get<TextMeshPro>(GP_Effects.instance, "textEfx").text);
+
+            var root = new GameObject("root").transform;
+            root.position = new Vector3(-3, -8, 0);
+            root.eulerAngles = new Vector3(0, 0, 45);
+            var laser = Make<Laser_Reflex_Attack>(null, true, "line", new GameObject().AddComponent<LineRenderer>(), "rootLaser", root,
+                "targetMask", (LayerMask)(1 << GameScene.LayerPlayer));
+            laser.Attack();
+            EngineHost.Run(0.02f);
+            Assert.Equal(40f, Health);
+            Assert.Equal(2, posted.FindAll(e => e == EventID.OnPlayerTakeDamage).Count);
+        }
+
+        [Fact]
+        public void TheFlameTurnsToTheNearestEnemyAndBurnsIt()
+        {
+            SavePrefs.SetInt("PlaneSlot_0", 1002);
+            Stage();
+            var turret = Ship.GetChild(1);
+            var enemy = PoolingManager.GetObject(3001, new Vector3(2, -2, 6));
+            enemy.SetActive(true);
+            EngineHost.Run(0.2f);
+            Assert.True(enemy.GetComponent<Sub_Enemy>().GetCurrentHealth() < 3);
+            Assert.InRange(turret.eulerAngles.z, 320, 340);
+            EngineHost.Run(1f);
+            Assert.False(enemy.GetComponent<Sub_Enemy>().IsAlive());
+            EngineHost.Run(2f);
+            Assert.True(turret.eulerAngles.z < 1 || turret.eulerAngles.z > 359);
+        }
+
+        [Fact]
+        public void WinningLocksThePlaneFliesItOffAndOpensTheVictoryBoard()
+        {
+            SaveDrones();
+            Stage();
+            for (int i = 0; i < 20; i++) game.manager.PostEvent(EventID.OnEnemyDie, 3002);
+            game.manager.PostEvent(EventID.CollectCoins, 5);
+            EngineHost.Run(2f);
+            var ship = Ship;
+            var drone = Plane.transform.GetChild(2).GetComponent<Player_Drone>();
+            game.manager.PostEvent(EventID.OnVictory);
+            Assert.False(ship.GetComponent<Player_Attack_1>().enabled);
+            Assert.Equal(2, SavePrefs.GetInt("DailyQuest_1", 0));
+            EngineHost.Run(6.1f);
+            Assert.True(Get<GameObject>(game.manager, "victory").activeSelf);
+            Assert.False(Get<bool>(drone, "running"));
+            EngineHost.Run(1f);
+            Assert.True(ship.position.y > 0);
+            EngineHost.Run(1.1f);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(game.victory.gameObject.activeSelf);
+            Assert.Equal("Sfx_Victory", Sound);
+            EngineHost.Run(1f);
+            Assert.Equal(5 + 200, GameDatas.Coins);
+        }
+
+        [Fact]
+        public void EndingWithAGoalUnmetIsAFailure()
+        {
+            Stage();
+            game.manager.PostEvent(EventID.OnVictory);
+            Assert.True(Get<GameObject>(game.manager, "failed").activeSelf);
+            Assert.Contains(EventID.OnFailed, posted);
+            Assert.Equal(0f, game.manager.mapController.speed);
+            EngineHost.Run(3.1f);
+            Assert.True(game.failed.gameObject.activeSelf);
+            Assert.Equal("Sfx_Lose", Sound);
+        }
+
+        [Fact]
+        public void DyingOffersARebornForGemsThenFails()
+        {
+            SaveDrones();
+            GameDatas.Gems = 25;
+            Stage();
+            var drone = Plane.transform.GetChild(2).GetComponent<Player_Drone>();
+            Ship.position = new Vector3(1, -2, 5);
+            Plane.GetComponent<IDamageable>().TakeDamage(new Damager(1000));
+            EngineHost.Run(1.9f);
+            Assert.False(game.reborn.gameObject.activeSelf);
+            EngineHost.Run(0.2f);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal("Continue?: 3/3", Get<TextMeshPro>(game.reborn, "textCount").text);
+            var dead = Plane;
+            game.reborn.OnPressedButtonContinue();
+            Assert.Equal(15, GameDatas.Gems);
+            Assert.NotSame(dead, Plane);
+            Assert.Equal(new Vector3(1, -2, 5), Plane.transform.position);
+            Assert.Equal(100f, Health);
+
+            Ship.GetComponent<Player_Movement>().enabled = false;
+            Time.timeScale = 1;
+            EngineHost.Run(3.1f);
+            Plane.GetComponent<IDamageable>().TakeDamage(new Damager(1000));
+            EngineHost.Run(2.1f);
+            Assert.Equal("Continue?: 2/3", Get<TextMeshPro>(game.reborn, "textCount").text);
+            EngineHost.Run(4.5f);
+            Assert.False(game.reborn.gameObject.activeSelf);
+            Assert.Equal(0f, game.manager.mapController.speed);
+            Assert.Contains(EventID.OnFailed, posted);
+            Assert.False(Get<bool>(drone, "running"));
+            EngineHost.Run(3.1f);
+            Assert.True(game.failed.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ATrialPlaneFailsAtOnce()
+        {
+            GameDatas.Gems = 25;
+            GP_Manager.tryModePlayer = true;
+            GP_Manager.tryId = 1002;
+            Stage();
+            Assert.Equal(1002, Plane.GetComponent<ObjectPool>().id);
+            Assert.False(Ship.GetComponent<Player_Attack_2>().enabled);
+            Plane.GetComponent<IDamageable>().TakeDamage(new Damager(1000));
+            Assert.Contains(EventID.OnFailed, posted);
+        }
+    }
+}
