@@ -86,27 +86,10 @@ public class Board_Shop : Board
 }
 
 /// <summary>
-/// The end of a won stage: the level is marked completed and the stage's coins and the level's
-/// bonus (only the first time) are credited.
+/// A board that ends a stage; its button goes back to the Menu scene.
 /// </summary>
-public class Board_Victory : Board
+public abstract class Board_StageEnd : Board
 {
-    [SerializeField] private Stage_Rewards stageRewards;
-    [SerializeField] private GameObject btnHome;
-
-    public override void OpenBoard()
-    {
-        gameObject.SetActive(true);
-        btnHome.SetActive(false);
-        bool completed = StateDatas.GetStageLevelCompleted(GP_Manager.stageIndex, GP_Manager.stageLevel);
-        StateDatas.SetStageLevelCompleted(GP_Manager.stageIndex, GP_Manager.stageLevel);
-        GameDatas.Coins += GP_Manager.coins;
-        this.PostEvent(EventID.GRUpdate);
-        Bonus bonus = Resources.Load<DataBonus>("Datas/Bonus/DataBonus").StateBonusDatas[GP_Manager.stageIndex].listBonus[GP_Manager.stageLevel];
-        stageRewards.SetMission(completed, bonus);
-        stageRewards.SetMissionVictory(completed, bonus, () => btnHome.SetActive(true));
-    }
-
     public override void CloseBoard()
     {
         gameObject.SetActive(false);
@@ -125,29 +108,36 @@ public class Board_Victory : Board
 }
 
 /// <summary>
+/// The end of a won stage: the level is marked completed and the stage's coins and the level's
+/// bonus (only the first time) are credited.
+/// </summary>
+public class Board_Victory : Board_StageEnd
+{
+    [SerializeField] private Stage_Rewards stageRewards;
+    [SerializeField] private GameObject btnHome;
+
+    public override void OpenBoard()
+    {
+        gameObject.SetActive(true);
+        btnHome.SetActive(false);
+        bool completed = StateDatas.GetStageLevelCompleted(GP_Manager.stageIndex, GP_Manager.stageLevel);
+        StateDatas.SetStageLevelCompleted(GP_Manager.stageIndex, GP_Manager.stageLevel);
+        GameDatas.Coins += GP_Manager.coins;
+        this.PostEvent(EventID.GRUpdate);
+        Bonus bonus = Resources.Load<DataBonus>("Datas/Bonus/DataBonus").StateBonusDatas[GP_Manager.stageIndex].listBonus[GP_Manager.stageLevel];
+        stageRewards.SetMission(completed, bonus);
+        stageRewards.SetMissionVictory(completed, bonus, () => btnHome.SetActive(true));
+    }
+}
+
+/// <summary>
 /// The end of a lost stage.
 /// </summary>
-public class Board_Failed : Board
+public class Board_Failed : Board_StageEnd
 {
     public override void OpenBoard()
     {
         gameObject.SetActive(true);
-    }
-
-    public override void CloseBoard()
-    {
-        gameObject.SetActive(false);
-    }
-
-    public override void Escape()
-    {
-        OnPressedButtonHome();
-    }
-
-    public void OnPressedButtonHome()
-    {
-        Time.timeScale = 1;
-        LoadingManager.Instance.CloseScene(() => ScenesManager.LoadScene(ScenesManager.Scene.Menu));
     }
 }
 

@@ -51,13 +51,13 @@ public static class GameDatas
             if (energy < MaxEnergy)
             {
                 double period = 3600.0 / GameBalance.energyRecoveryRate;
-                int points = (int)(MyLibrary.GetTotalSecondsTravelTime(keyEnergyTime) / period);
+                double elapsed = MyLibrary.GetTotalSecondsTravelTime(keyEnergyTime);
+                int points = (int)(elapsed / period);
                 if (points > 0)
                 {
                     energy = Math.Min(MaxEnergy, energy + points);
                     SavePrefs.SetInt("Energy", energy);
-                    DateTime saved = DateTime.UtcNow.AddSeconds(-MyLibrary.GetTotalSecondsTravelTime(keyEnergyTime));
-                    SavePrefs.SetString(keyEnergyTime, saved.AddSeconds(points * period).ToString("o"));
+                    SavePrefs.SetString(keyEnergyTime, DateTime.UtcNow.AddSeconds(points * period - elapsed).ToString("o"));
                 }
             }
             return energy;
