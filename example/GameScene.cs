@@ -162,7 +162,7 @@ namespace Example
         {
             var prefabs = new List<ObjectPool>
             {
-                Plane(1001), Plane(1002), Drone(2001),
+                Plane(1001), Plane(1002), Drone(2001), Drone(2002),
                 AirEnemy(3001, true), AirEnemy(3002, false), Boss(),
                 Bullet<Bullet_Linearly>(8101, LayerBullet, LayerEnemy), Bullet<Bullet_Linearly>(8102, LayerBullet, LayerEnemy),
                 Bullet<Bullet_Linearly>(8002, LayerBullet, LayerPlayer), Bullet<Bullet_Missile>(8001, LayerBullet, LayerPlayer),

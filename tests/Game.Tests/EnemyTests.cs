@@ -284,6 +284,8 @@ namespace Game.Tests
             Assert.True(Get<bool>(boss.GetComponent<Boss_5_Attack>(), "disable"));
             boss.SendMessage("OnFoot1");
             Assert.True(HasChild(MapController.instance.transform, "Prefab9024(Clone)"));
+            EngineHost.Run(2.1f);
+            Assert.False(HasChild(MapController.instance.transform, "Prefab9024(Clone)"));
             Kill(boss);
             Assert.False(boss.activeSelf);
             Assert.True(HasChild(MapController.instance.transform, "Prefab9215(Clone)"));

@@ -62,6 +62,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GunDronesFireAtTheirPowerAndTheHealerHeals()
+        {
+            SavePrefs.SetInt("DroneSlot_0", 2002);
+            SavePrefs.SetInt("DroneSlot_1", 2001);
+            SavePrefs.SetInt("PlaneLevel_2001", 2);
+            Stage();
+            Ship.GetComponent<Player_Attack_1>().enabled = false;
+            var target = PoolingManager.GetObject(3001, new Vector3(3, 2, 6)).GetComponent<Sub_Enemy>();
+            EngineHost.Set(target, "startHealth", 1000f);
+            target.gameObject.SetActive(true);
+            Plane.GetComponent<IDamageable>().TakeDamage(new Damager(30));
+            EngineHost.Run(0.1f);
+            Assert.Equal(75f, Health);
+            EngineHost.Run(2.8f);
+            Assert.Equal(75f, Health);
+            EngineHost.Run(0.2f);
+            Assert.Equal(80f, Health);
+            Assert.Equal(0f, (1000 - target.GetCurrentHealth()) % 14);
+            Assert.True(target.GetCurrentHealth() < 1000);
+        }
+
+        [Fact]
         public void TheBarSwapsInTheSecondPlaneWhereTheShipWasWithTheDrones()
         {
             SaveDrones();
