@@ -263,8 +263,6 @@ namespace UnityEngine
         {
             Runtime.invokes.RemoveAll(i => i.target == this);
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }

@@ -112,8 +112,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
 
         public static void SetString(string key, string value) { values[key] = value; }
-
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
     }
 
     public class ScriptableObject : Object

@@ -85,7 +85,8 @@ namespace Game.Tests
             menu.shop.OnPressedButtonBuyEnergy();
             Assert.Equal(new[] { 100, 10 }, new[] { GameDatas.Energy, GameDatas.Gems });
 
-            menu.shop.Escape();
+            EngineHost.PressKey(KeyCode.Escape);
+            EngineHost.Frame();
             Assert.False(menu.shop.gameObject.activeSelf);
             Assert.True(menu.maps.gameObject.activeSelf);
         }
