@@ -261,6 +261,7 @@ namespace Game.Tests
             var boss = Spawn(5001, 0, 0);
             boss.GetComponent<IPath>().SetPath(2, Vector2.zero, 0, 0, 1);
             EngineHost.Frame();
+            Assert.Equal("BOSS SPIDER MACHINE", Get<GameObject>(boss.GetComponent<Boss_5_Outlook>(), "fxWarning").GetComponentInChildren<TextMesh>().text);
             Assert.False(music.isPlaying);
             Assert.Equal("Sfx_Alarm 2", sound.clip.name);
             Assert.NotEqual(new Vector3(0, 0, -10), camera.localPosition);
@@ -312,6 +313,7 @@ namespace Game.Tests
             Assert.Contains("Setup", animator.triggers);
 
             boss.SendMessage("EffectAppear", 1f);
+            Assert.Equal("BOSS ICE", Get<GameObject>(boss.GetComponent<Boss_4_Outlook>(), "fxWarning").GetComponentInChildren<TextMesh>().text);
             EngineHost.Run(1.1f);
             Assert.Equal("Bgm_Boss 1", music.clip.name);
             Kill(boss);
