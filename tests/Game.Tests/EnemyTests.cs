@@ -155,7 +155,6 @@ namespace Game.Tests
             Stage(5);
             var near = Spawn(3001, 0, 0);
             var far = Spawn(3001, 4, 8);
-            near.GetComponent<Sub_Enemy>().GainHealth(0);
             EngineHost.Set(near.GetComponent<Sub_Enemy>(), "startHealth", 100000f);
             near.GetComponent<Sub_Enemy>().Init();
             var enemyShot = PoolingManager.GetObject(8002, new Vector3(1, 0, 4));
