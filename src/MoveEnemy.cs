@@ -39,8 +39,9 @@ public class MoveEnemy : MonoBehaviour
         Vector3 target = waypoints[index];
         target.z = transform.localPosition.z;
         Vector2 way = target - transform.localPosition;
-        transform.localPosition = Vector2.MoveTowards(transform.localPosition, target, speed * Time.deltaTime);
-        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, target.z);
+        Vector3 next = Vector2.MoveTowards(transform.localPosition, target, speed * Time.deltaTime);
+        next.z = target.z;
+        transform.localPosition = next;
         if (body != null && way != Vector2.zero)
         {
             body.eulerAngles = new Vector3(0, 0, Mathf.Atan2(way.y, way.x) * 180 / Mathf.PI + 90);

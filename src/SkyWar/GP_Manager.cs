@@ -359,6 +359,7 @@ namespace SkyWar
             d.transform.SetParent(player);
             d.transform.localScale = Vector3.one;
             d.transform.localPosition = offset;
+            d.SetActive(true);
             listDrones.Add(d);
         }
         #endregion

@@ -28,8 +28,6 @@ namespace SpaceShooter.Player
             offset = transform.localPosition;
             nextAction = Time.time;
             running = true;
-            // The pool hands it over inactive, and the stage flow only hangs it on the plane.
-            gameObject.SetActive(true);
         }
 
         /// <summary>
