@@ -204,7 +204,7 @@ namespace Example
             Add<CircleCollider2D>(ship, "radius", 0.5f, "isTrigger", true);
             Node("Art", ship.transform);
             var ui = Node("UI", t);
-            var move = Add<Player_Movement>(ship, "playerIngame", ship.transform, "speed", 10f, "tilt", 4f,
+            var move = Add<Player_Movement>(ship, "playerIngame", t, "speed", 10f, "tilt", 4f,
                 "boundary", new SpaceShooter.Player.Boundary(-4.8f, 4.8f, -8.5f, 8f),
                 "playerUiScript", Add<Player_UI>(ui, "parentUiDynamic", Node("Dynamic", ui.transform).transform, "parentUiStatic", Node("Static", ui.transform).transform));
             if (id == 1001)

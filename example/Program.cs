@@ -78,7 +78,8 @@ namespace Example
             {
                 if (game.victory.gameObject.activeSelf) return "victory";
                 if (game.failed.gameObject.activeSelf) return "failure";
-                if (game.manager.player != null && game.manager.player != plane)
+                bool spawned = game.manager.player != null && game.manager.player != plane;
+                if (spawned)
                 {
                     plane = game.manager.player;
                     Console.WriteLine("plane spawned: " + plane.GetComponent<ObjectPool>().id);
@@ -95,8 +96,9 @@ namespace Example
                     }
                 }
                 var screen = new Vector3((target.x / 5.4f + 1) / 2 * camera.pixelWidth, (target.y / 9.6f + 1) / 2 * camera.pixelHeight, 0);
-                // The finger lifts while the tutorial's hint asks for a touch.
-                EngineHost.SetMouse(!GameTutorial.inTut || !Input.GetMouseButton(0), screen);
+                // The finger lifts while the tutorial's hint asks for a touch, and as a plane
+                // spawns, to touch it anew.
+                EngineHost.SetMouse(!spawned && (!GameTutorial.inTut || !Input.GetMouseButton(0)), screen);
                 if (GP_Manager.gameStarted && !swapped && t > 15)
                 {
                     swapped = true;

@@ -99,10 +99,16 @@ public abstract class Board_StageEnd : Board
         OnPressedButtonHome();
     }
 
+    /// <summary>
+    /// Time resumes only once the curtain has closed, so the ended stage does not run again.
+    /// </summary>
     public void OnPressedButtonHome()
     {
-        Time.timeScale = 1;
-        LoadingManager.Instance.CloseScene(() => ScenesManager.LoadScene(ScenesManager.Scene.Menu));
+        LoadingManager.Instance.CloseScene(() =>
+        {
+            Time.timeScale = 1;
+            ScenesManager.LoadScene(ScenesManager.Scene.Menu);
+        });
     }
 }
 

@@ -496,6 +496,7 @@ namespace SkyWar
         void Reborn()
         {
             ShowHidePauseButton(true);
+            Time.timeScale = 1;
 
             // Checks the gems again because the balance may have changed since the offer.
             if(GameDatas.Gems >= GameBalance.CostReborn)

@@ -297,7 +297,7 @@ namespace UnityEngine
                 var top = stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { Runtime.Report(e); more = false; stack.Clear(); }
+                catch (Exception e) { Runtime.Report(e); stack.Clear(); break; }
                 if (done) return;
                 if (!more) { stack.Pop(); continue; }
                 switch (top.Current)

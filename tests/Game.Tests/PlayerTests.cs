@@ -83,35 +83,86 @@ namespace Game.Tests
             Assert.True(target.GetCurrentHealth() < 1000);
         }
 
+        /// <summary>
+        /// The finger held over a world point for that many frames.
+        /// </summary>
+        private static void Hold(float x, float y, int frames)
+        {
+            for (int i = 0; i < frames; i++) Touch(true, x, y);
+        }
+
         [Fact]
-        public void TheBarSwapsInTheSecondPlaneWhereTheShipWasWithTheDrones()
+        public void TouchMovesTheWholePlaneSoItsDronesAndAHomingRocketFollowTheShip()
         {
             SaveDrones();
             Stage(false);
-            var old = Plane;
-            Ship.position = new Vector3(2, -3, 5);
+            Hold(3, -2, 90);
+            Assert.True(Ship.position.x > 2.5f && Ship.position.y > -2.5f);
+            var drone = Plane.transform.GetChild(2).position;
+            Assert.Equal(new[] { Ship.position.x - 3, Ship.position.y - 1 }, new[] { drone.x, drone.y }, new FloatNear());
+            GameObject hit = null;
+            var rocket = PoolingManager.GetObject(8001, new Vector3(-3, 4, 4));
+            rocket.GetComponent<IBullet>().SetBullet(new BulletStartInfomations(1 << GameScene.LayerPlayer, 0, 4, 5, 1, 180));
+            rocket.GetComponent<IBullet>().SetActions((obj, pos) => hit = obj, null);
+            rocket.GetComponent<IMissile>().SetTarget(Plane.transform, 180);
+            rocket.SetActive(true);
+            Hold(3, -2, 240);
+            Assert.Same(Ship.gameObject, hit);
+        }
+
+        private class FloatNear : IEqualityComparer<float>
+        {
+            public bool Equals(float a, float b) { return System.Math.Abs(a - b) < 0.1f; }
+            public int GetHashCode(float f) { return 0; }
+        }
+
+        [Fact]
+        public void TheBarSwapsPlanesBothWaysWhereTheShipWasWithTheDronesAndTheyFly()
+        {
+            SaveDrones();
+            Stage(false);
+            var first = Plane;
+            Hold(2, -3, 60);
             game.planeBar.OnPressButtonChangeTypePlayer(1);
-            EngineHost.Frame();
-            Assert.Equal("Prefab9012(Clone)", old.transform.GetChild(old.transform.childCount - 1).name);
-            EngineHost.Run(0.3f);
-            Assert.NotSame(old, Plane);
-            Assert.False(old.activeSelf);
+            Hold(2, -3, 1);
+            Assert.Equal("Prefab9012(Clone)", first.transform.GetChild(first.transform.childCount - 1).name);
+            Hold(2, -3, 18);
+            Assert.False(first.activeSelf);
             Assert.Equal(1002, Plane.GetComponent<ObjectPool>().id);
-            Assert.Equal(new Vector3(2, -3, 5), Ship.position);
+            Assert.True(Vector3.Distance(first.transform.position, Ship.position) < 0.05f);
             Assert.Equal(new Vector3(3, -1, 0), Plane.transform.GetChild(3).localPosition);
             float health = Health;
             Plane.GetComponent<IDamageable>().TakeDamage(new Damager(10));
             Assert.Equal(health, Health);
 
-            var oldShip = old.transform.GetChild(0);
-            Vector3 oldAt = oldShip.position;
-            for (int i = 0; i < 60; i++) Touch(true, -3, 0);
-            Assert.Equal(oldAt, oldShip.position);
+            Hold(-3, 0, 60);
             Assert.True(Ship.position.x < 0);
-            var swapped = Plane;
-            game.planeBar.OnPressButtonChangeTypePlayer(1);
-            EngineHost.Run(0.5f);
-            Assert.Same(swapped, Plane);
+            var second = Plane;
+            game.planeBar.OnPressButtonChangeTypePlayer(0);
+            for (int i = 0; i < 300 && Plane == second; i++) Touch(true, -3, 0);
+            Assert.Same(first, Plane);
+            Assert.True(Vector3.Distance(second.transform.position, Ship.position) < 0.05f);
+            Assert.True(Ship.GetComponent<Player_Movement>().enabled && Ship.GetComponent<Player_Attack_1>().enabled);
+            Touch(false, -3, 0);
+            Hold(1, 0, 60);
+            Assert.True(Ship.position.x > 0);
+            game.planeBar.OnPressButtonChangeTypePlayer(0);
+            Hold(1, 0, 30);
+            Assert.Same(first, Plane);
+        }
+
+        [Fact]
+        public void ABossArrivalKeepsThePlaneUnhurtFlyingAndFiring()
+        {
+            Stage(false);
+            var boss = PoolingManager.GetObject(5001, new Vector3(0, 0, 7));
+            boss.SetActive(true);
+            boss.GetComponent<IPath>().SetPath(2, Vector2.zero, 0, 0, 1);
+            Hold(2, -3, 60);
+            Assert.True(Ship.position.x > 1.5f);
+            Assert.True(Ship.GetComponent<Player_Attack_1>().enabled);
+            Plane.GetComponent<IDamageable>().TakeDamage(new Damager(10));
+            Assert.Equal(100f, Health);
         }
 
         [Fact]
@@ -119,14 +170,18 @@ namespace Game.Tests
         {
             GameDatas.ItemPowerup = 1;
             GameDatas.ItemShield = 1;
+            Player_Ingame.IsPowerUp = true;
             Stage();
+            Assert.False(Player_Ingame.IsPowerUp);
             game.planeBar.OnPressButtonUseItem(0);
             game.planeBar.OnPressButtonUseItem(1);
             Assert.True(Player_Ingame.IsPowerUp && Player_Ingame.IsOnShield);
             Assert.Equal(new[] { 0, 0 }, new[] { GameDatas.ItemPowerup, GameDatas.ItemShield });
             Plane.GetComponent<IDamageable>().TakeDamage(new Damager(10));
             Assert.Equal(100f, Health);
-            EngineHost.Run(10.5f);
+            game.planeBar.OnPressButtonChangeTypePlayer(1);
+            EngineHost.Run(0.3f);
+            Hold(0, -5, 660);
             game.planeBar.OnPressButtonUseItem(0);
             Assert.False(Player_Ingame.IsPowerUp || Player_Ingame.IsOnShield);
         }
@@ -210,6 +265,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HomeAfterALossLetsTimeRunOnlyOnceTheCurtainHasClosed()
+        {
+            Stage();
+            PoolingManager.GetObject(5001, new Vector3(0, 4, 7)).SetActive(true);
+            game.manager.PostEvent(EventID.OnVictory);
+            EngineHost.Run(3.1f);
+            game.failed.OnPressedButtonHome();
+            EngineHost.Run(0.45f);
+            Assert.Equal(0f, Time.timeScale);
+            EngineHost.Run(0.1f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
         public void DyingOffersARebornForGemsThenFails()
         {
             SaveDrones();
@@ -224,14 +294,16 @@ namespace Game.Tests
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal("Continue?: 3/3", Get<TextMeshPro>(game.reborn, "textCount").text);
             var dead = Plane;
+            Assert.False(dead.transform.GetChild(0).gameObject.activeSelf || dead.transform.GetChild(1).gameObject.activeSelf);
             game.reborn.OnPressedButtonContinue();
+            Assert.Equal(1f, Time.timeScale);
             Assert.Equal(15, GameDatas.Gems);
             Assert.NotSame(dead, Plane);
+            Assert.Same(Plane.transform, drone.transform.parent);
             Assert.Equal(new Vector3(1, -2, 5), Plane.transform.position);
             Assert.Equal(100f, Health);
 
             Ship.GetComponent<Player_Movement>().enabled = false;
-            Time.timeScale = 1;
             EngineHost.Run(3.1f);
             Plane.GetComponent<IDamageable>().TakeDamage(new Damager(1000));
             EngineHost.Run(2.1f);

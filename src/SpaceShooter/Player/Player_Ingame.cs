@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Observer;
+using SkyWar;
 using UnityEngine;
 
 namespace SpaceShooter.Player
@@ -34,6 +35,20 @@ namespace SpaceShooter.Player
             maxHealth = PlayerGetDatas.GetTotalArmor(id, PlayerSavedDatas.GetPlaneLevel(id));
             health = maxHealth;
             dead = false;
+            controlling = flying = null;
+            Show(true);
+            Control(true);
+        }
+
+        /// <summary>
+        /// Shows or hides the ship and the plane's UI; the drones beside it stay.
+        /// </summary>
+        private void Show(bool on)
+        {
+            foreach (Transform part in transform)
+            {
+                if (part.GetComponent<IDrone>() == null) part.gameObject.SetActive(on);
+            }
         }
 
         /// <summary>
@@ -49,9 +64,10 @@ namespace SpaceShooter.Player
 
         public void ActionStart(Action done)
         {
+            IsPowerUp = IsOnShield = false;
             Control(false);
-            Vector3 start = Ship.position;
-            Ship.position = start - new Vector3(0, 7, 0);
+            Vector3 start = transform.position;
+            transform.position = start - new Vector3(0, 7, 0);
             Fly(start, () =>
             {
                 Control(!dead);
@@ -67,18 +83,21 @@ namespace SpaceShooter.Player
 
         private IEnumerator Flying(Vector3 to, Action arrived)
         {
-            while (Ship.position != to)
+            while (transform.position != to)
             {
-                Ship.position = Vector3.MoveTowards(Ship.position, to, flySpeed * Time.deltaTime);
+                transform.position = Vector3.MoveTowards(transform.position, to, flySpeed * Time.deltaTime);
                 yield return null;
             }
             flying = null;
             if (arrived != null) arrived();
         }
 
+        /// <summary>
+        /// No hurt for time seconds; the plane keeps flying and firing.
+        /// </summary>
         public void ActionIgroneTime(float time)
         {
-            ActionLockTime(time);
+            ActionDeployed(time);
         }
 
         /// <summary>
@@ -115,7 +134,7 @@ namespace SpaceShooter.Player
         {
             if (controlling != null) StopCoroutine(controlling);
             Control(false);
-            Fly(new Vector3(Ship.position.x, 14, Ship.position.z), null);
+            Fly(new Vector3(transform.position.x, 14, transform.position.z), null);
         }
 
         public void UseItems(int id)
@@ -124,13 +143,13 @@ namespace SpaceShooter.Player
             {
                 GameDatas.ItemPowerup--;
                 IsPowerUp = true;
-                StartCoroutine(EndItem(powerUpTime, () => IsPowerUp = false));
+                GP_Manager.instance.StartCoroutine(EndItem(powerUpTime, () => IsPowerUp = false));
             }
             else if (id == 1 && GameDatas.ItemShield > 0)
             {
                 GameDatas.ItemShield--;
                 IsOnShield = true;
-                StartCoroutine(EndItem(shieldTime, () => IsOnShield = false));
+                GP_Manager.instance.StartCoroutine(EndItem(shieldTime, () => IsOnShield = false));
             }
         }
 
@@ -157,7 +176,7 @@ namespace SpaceShooter.Player
             dead = true;
             this.PostEvent(EventID.OnPlayerDie);
             PoolingManager.GetObject(9001, Ship.position).SetActive(true);
-            Control(false);
+            Show(false);
         }
     }
 }
