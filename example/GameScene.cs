@@ -169,7 +169,10 @@ namespace Example
                 Prefab(9101, typeof(Item_Coin)),
             };
             foreach (var id in new[] { 9001, 9002, 9005, 9009, 9012, 9215 }) prefabs.Add(Prefab(id));
-            prefabs.Add(Prefab(9008, typeof(EffectController)));
+            var bomb = Prefab(9008, typeof(EffectController));
+            Add<Megabomb>(bomb.gameObject, "borderPoint", Node("Border", bomb.transform, true, 0, 20).transform,
+                "clearMaskTarget", (LayerMask)((1 << LayerEnemy) | (1 << LayerBullet)), "layerEnemy", (LayerMask)(1 << LayerEnemy));
+            prefabs.Add(bomb);
             prefabs.Add(Prefab(9024, typeof(EffectController)));
             var warning = Prefab(9021);
             Mesh("Text", warning.transform);
@@ -242,9 +245,9 @@ namespace Example
         /// The parts every enemy has: health, controller and look on the root, its collider there
         /// too, its body first, its health bar below.
         /// </summary>
-        public static ObjectPool Enemy(int id, float health)
+        public static ObjectPool Enemy(int id, float health, System.Type part = null)
         {
-            var enemy = Prefab(id, typeof(Sub_Enemy));
+            var enemy = Prefab(id, part ?? typeof(Sub_Enemy));
             var go = enemy.gameObject;
             go.layer = LayerEnemy;
             EngineHost.Set(go.GetComponent<Sub_Enemy>(), "startHealth", health);
@@ -294,9 +297,8 @@ namespace Example
         /// </summary>
         private static ObjectPool Boss()
         {
-            var boss = Enemy(5001, 40);
+            var boss = Enemy(5001, 40, typeof(Sub_Boss_5));
             var go = boss.gameObject;
-            go.AddComponent<Sub_Boss_5>();
             var controller = (Boss_5_Controller)Controller<Boss_5_Controller>(go, 20);
             var feet = Many(4, i => Node("Foot" + i, go.transform, true, i < 2 ? -2 : 2, i % 2 == 0 ? 1 : -1).transform);
             var outlook = Add<Boss_5_Outlook>(go, "foot1", feet[0], "foot2", feet[1], "foot3", feet[2], "foot4", feet[3], "timeVibr", 500,
@@ -307,7 +309,7 @@ namespace Example
             UnityEvent foot1 = new UnityEvent(), foot2 = new UnityEvent();
             EngineHost.Listen(foot1, outlook, "OnFoot1");
             EngineHost.Listen(foot2, outlook, "OnFoot2");
-            Add<Boss_5_Animation_Events>(go, "eventFoot1", foot1, "eventFoot2", foot2);
+            Add<Boss_5_Animation_Events>(go.transform.GetChild(0).gameObject, "eventFoot1", foot1, "eventFoot2", foot2);
             var collider = Add<BoxCollider2D>(go, "size", new Vector2(4, 3));
             Hittable(go, collider, controller);
             return boss;

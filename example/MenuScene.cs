@@ -34,7 +34,9 @@ namespace Example
             Add<PointerManager>(pointer, "pointer", Node("Hand", pointer.transform, false));
 
             var maps = Node("BoardMaps");
-            Add<Board_Maps>(maps, "textStages", Many(25, i => Text("Stage" + i, maps.transform)));
+            Add<Board_Maps>(maps);
+            Node("QuestButton", maps.transform);
+            Node("EnergyButton", maps.transform);
 
             var menu = new Menu { maps = maps.GetComponent<Board_Maps>(), info = StageInfo(), energy = Energy(), quest = Quests() };
             var shop = Node("BoardShop", null, false);

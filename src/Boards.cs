@@ -4,19 +4,14 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The root board of the Menu scene: the stages, each opening its stage info.
+/// The root board of the Menu scene: the stages, each opening its stage info, and the buttons of
+/// the daily quests and the energy.
 /// </summary>
 public class Board_Maps : Board
 {
-    [SerializeField] private TextMeshPro[] textStages;
-
     public override void OpenBoard()
     {
         gameObject.SetActive(true);
-        for (int i = 0; i < textStages.Length; i++)
-        {
-            textStages[i].text = string.Format("{0} {1}", language.LanguageManager.GetText("text_stage_name"), i + 1);
-        }
     }
 
     public override void CloseBoard()
@@ -35,6 +30,19 @@ public class Board_Maps : Board
     {
         GP_Manager.stageIndex = stageIndex;
         this.PostEvent(EventID.OpenBoard, new BoardEvent(BoardID.BoardStageInfo, LoadBoardMode.Single));
+    }
+
+    public void OnPressedButtonQuest()
+    {
+        this.PostEvent(EventID.OpenBoard, new BoardEvent(BoardID.BoardQuest, LoadBoardMode.Single));
+    }
+
+    /// <summary>
+    /// The energy board is a popup over the map.
+    /// </summary>
+    public void OnPressedButtonEnergy()
+    {
+        this.PostEvent(EventID.OpenBoard, new BoardEvent(BoardID.BoardEnergy, LoadBoardMode.Additive));
     }
 }
 

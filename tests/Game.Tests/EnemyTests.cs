@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Example;
 using Observer;
 using SkyWar;
@@ -98,6 +99,16 @@ namespace Game.Tests
             EngineHost.Run(2f);
             Assert.Equal(new[] { 3500 }, died);
             Assert.True(deathX > 1, "it left its path toward the plane");
+        }
+
+        [Fact]
+        public void APathMissingFromThePathsLeavesTheEnemyStill()
+        {
+            Stage();
+            var enemy = Spawn(3001, 1, 2);
+            enemy.GetComponent<IPath>().SetPath(99, Vector2.zero, 0, 0, 3);
+            EngineHost.Run(1f);
+            Assert.Equal(new Vector3(1, 2, 6), enemy.transform.position);
         }
 
         [Fact]
@@ -282,14 +293,20 @@ namespace Game.Tests
 
             boss.GetComponent<Enemy_Controller>().Slow(0.5f, 0.5f, 3);
             Assert.True(Get<bool>(boss.GetComponent<Boss_5_Attack>(), "disable"));
-            boss.SendMessage("OnFoot1");
-            Assert.True(HasChild(MapController.instance.transform, "Prefab9024(Clone)"));
+            boss.transform.GetChild(0).SendMessage("OnFoot1");
+            Assert.Equal(2, MapController.instance.transform.Cast<Transform>().Count(t => t.name == "Prefab9024(Clone)"));
             EngineHost.Run(2.1f);
             Assert.False(HasChild(MapController.instance.transform, "Prefab9024(Clone)"));
+            var enemyShot = PoolingManager.GetObject(8002, new Vector3(-3, -6, 4));
+            enemyShot.GetComponent<IBullet>().SetBullet(new BulletStartInfomations(1 << GameScene.LayerPlayer, 0, 0, 5, 1, 0));
+            enemyShot.SetActive(true);
+            Spawn(3002, 2, 0);
             Kill(boss);
             Assert.False(boss.activeSelf);
             Assert.True(HasChild(MapController.instance.transform, "Prefab9215(Clone)"));
-            Assert.Equal(5001, died[2]);
+            EngineHost.Run(0.1f);
+            Assert.False(enemyShot.activeSelf);
+            Assert.Equal(new[] { 5101, 5101, 5001, 3002 }, died);
         }
 
         [Fact]
@@ -304,7 +321,11 @@ namespace Game.Tests
                 go.AddComponent<Boss_4_Animations>();
                 GameScene.Hittable(go, Build.Add<CircleCollider2D>(go), controller);
             });
-            var boss = Spawn(4101, 0, 0);
+            var waves = Make<SkyWar.Spawner.WaveSpawner>(null, true, "parentEnemies", game.enemies,
+                "entries", new List<SkyWar.Spawner.WaveEntry> { new SkyWar.Spawner.WaveEntry { idEnemy = 4101, idPath = 1 } });
+            waves.PostEvent(EventID.OnStartGame);
+            EngineHost.Frame();
+            var boss = game.enemies.GetChild(0).gameObject;
             var animator = boss.transform.GetChild(0).GetComponent<Animator>();
             EngineHost.Run(6f);
             Near(new Vector3(0, 4, 3), boss.transform.position, 0.1f);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Example;
 using Observer;
 using SkyWar;
+using SkyWar.Enemy;
 using SpaceShooter.Player;
 using TMPro;
 using UnityEngine;
@@ -45,10 +46,15 @@ namespace Game.Tests
             Assert.Equal(1, ended);
 
             Assert.Equal(0, victories);
+            var boss = game.enemies.GetComponentInChildren<Sub_Boss_5>();
             foreach (Transform enemy in game.enemies)
-                if (enemy.gameObject.activeSelf) enemy.GetComponent<IDamageable>().TakeDamage(new Damager(1e6f), true);
+                if (enemy.gameObject.activeSelf && enemy != boss.transform) enemy.GetComponent<IDamageable>().TakeDamage(new Damager(1e6f), true);
+            var mapEnemy = PoolingManager.GetObject(3001, new Vector3(0, 3, 6));
+            mapEnemy.SetActive(true);
+            mapEnemy.GetComponent<IDamageable>().TakeDamage(new Damager(1e6f), true);
             EngineHost.Run(1f);
-            game.manager.PostEvent(EventID.OnEnemyMiss, 3002);
+            Assert.Equal(0, victories);
+            boss.TakeDamage(new Damager(1e6f), true);
             EngineHost.Run(0.1f);
             Assert.Equal(1, victories);
         }

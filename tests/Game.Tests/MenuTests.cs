@@ -52,7 +52,7 @@ namespace Game.Tests
             SavePrefs.SetInt("Energy", 40);
             SavePrefs.SetString("EnergyTimeString", DateTime.UtcNow.AddSeconds(-1000).ToString("o"));
             var menu = LoadMenu();
-            menu.maps.PostEvent(EventID.OpenBoard, new BoardEvent(BoardID.BoardEnergy, LoadBoardMode.Additive));
+            menu.maps.OnPressedButtonEnergy();
             Assert.Matches("^Next energy in: 03:(19|20)$", Text(menu.energy, "textTimer"));
             Assert.Equal(43, GameDatas.Energy);
             Assert.True(Get<GameObject>(menu.energy, "parentRecovery").activeSelf);
@@ -64,7 +64,7 @@ namespace Game.Tests
             Assert.False(menu.energy.gameObject.activeSelf);
 
             GameDatas.Energy = 100;
-            menu.maps.PostEvent(EventID.OpenBoard, new BoardEvent(BoardID.BoardEnergy, LoadBoardMode.Additive));
+            menu.maps.OnPressedButtonEnergy();
             Assert.Equal("+12 energy an hour", Text(menu.energy, "textRecoveryRate"));
             Assert.True(Get<TextMeshPro>(menu.energy, "textRecoveryRate").gameObject.activeSelf);
             Assert.False(Get<GameObject>(menu.energy, "parentRecovery").activeSelf);

@@ -135,7 +135,7 @@ namespace Game.Tests
             Board_Quest.AddCountDailyQuestProcessValue((int)DailyQuest.CompleteStage, 200);
             Board_Quest.AddCountDailyQuestProcessValue((int)DailyQuest.CompleteStage, 150);
             var menu = LoadMenu();
-            menu.maps.PostEvent(EventID.OpenBoard, new BoardEvent(BoardID.BoardQuest, LoadBoardMode.Additive));
+            menu.maps.OnPressedButtonQuest();
             var rows = Get<List<QuestBarScript>>(menu.quest, "rows");
             Assert.Equal("300/300", Get<TextMeshPro>(rows[1], "textQuestProc").text);
             Assert.True(Get<GameObject>(rows[1], "btnCollect").activeSelf);

@@ -49,8 +49,11 @@ namespace SkyWar.Enemy
             fixedZ = GameLayer.layerEnemy;
             inScene = false;
             moving = false;
-            next = listPoints[0];
-            SetPosition(new Vector3(next.x, next.y, fixedZ));
+            if (listPoints.Length > 0)
+            {
+                next = listPoints[0];
+                SetPosition(new Vector3(next.x, next.y, fixedZ));
+            }
             Invoke("StartPathMove", delay);
         }
 
@@ -58,6 +61,8 @@ namespace SkyWar.Enemy
         {
             point = 0;
             count = listPoints.Length;
+            // An empty path leaves the enemy still.
+            if (count == 0) return;
             next = listPoints[0];
             SetPosition(new Vector3(next.x, next.y, fixedZ));
             moving = true;

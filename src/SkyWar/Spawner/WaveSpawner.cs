@@ -7,7 +7,7 @@ namespace SkyWar.Spawner
 {
     /// <summary>
     /// An enemy that the wave takes from the pool at its time and starts on a path (IPath), or in a
-    /// straight line at angle (IMove) where idPath is negative.
+    /// straight line at angle (IMove) where idPath is negative; one with neither moves itself.
     /// </summary>
     [Serializable]
     public class WaveEntry
@@ -21,8 +21,8 @@ namespace SkyWar.Spawner
     }
 
     /// <summary>
-    /// Runs the stage's waves from OnStartGame on, counts what they spawn and what dies or leaves,
-    /// and posts OnVictory once the last wave is spawned and gone.
+    /// Runs the stage's waves from OnStartGame on, keeps what they spawn, and posts OnVictory once
+    /// the last wave is spawned and all of it is gone (dead or missed, back in the pool).
     /// </summary>
     public class WaveSpawner : MonoBehaviour
     {
@@ -36,14 +36,13 @@ namespace SkyWar.Spawner
 
         private bool started, lastEnded, victory;
         private float startTime;
-        private int nextEntry, spawned, gone;
+        private int nextEntry;
+        private readonly List<GameObject> spawned = new List<GameObject>();
 
         private void Awake()
         {
             instance = this;
             this.RegisterListener(EventID.OnStartGame, (param) => StartWaves());
-            this.RegisterListener(EventID.OnEnemyDie, Gone);
-            this.RegisterListener(EventID.OnEnemyMiss, Gone);
         }
 
         public static bool IsIgroneEnemyForKillCount(int enemyId)
@@ -60,16 +59,11 @@ namespace SkyWar.Spawner
             foreach (var spawner in spawners)
             {
                 total += spawner.EnemyCount;
-                spawner.onSpawnEnemy += (enemy) => spawned++;
+                spawner.onSpawnEnemy += spawned.Add;
                 spawner.onSpawnEnded += () => lastEnded = true;
                 spawner.gameObject.SetActive(true);
             }
             GP_StageQuests.instance.SetTargetCount(total);
-        }
-
-        private void Gone(object id)
-        {
-            if (!IsIgroneEnemyForKillCount((int)id)) gone++;
         }
 
         private void Update()
@@ -79,7 +73,7 @@ namespace SkyWar.Spawner
             {
                 Spawn(entries[nextEntry++]);
             }
-            if (lastEnded && nextEntry == entries.Count && gone >= spawned)
+            if (lastEnded && nextEntry == entries.Count && spawned.TrueForAll(enemy => !enemy.activeSelf))
             {
                 victory = true;
                 this.PostEvent(EventID.OnVictory);
@@ -91,14 +85,16 @@ namespace SkyWar.Spawner
             var enemy = PoolingManager.GetObject(entry.idEnemy);
             enemy.transform.SetParent(parentEnemies);
             enemy.SetActive(true);
-            spawned++;
-            if (entry.idPath >= 0)
+            spawned.Add(enemy);
+            var path = enemy.GetComponent<IPath>();
+            var move = enemy.GetComponent<IMove>();
+            if (entry.idPath >= 0 && path != null)
             {
-                enemy.GetComponent<IPath>().SetPath(entry.idPath, entry.offset, 0, 0, entry.speed);
+                path.SetPath(entry.idPath, entry.offset, 0, 0, entry.speed);
             }
-            else
+            else if (move != null)
             {
-                enemy.GetComponent<IMove>().SetMove(entry.offset, entry.angle, entry.speed);
+                move.SetMove(entry.offset, entry.angle, entry.speed);
             }
         }
     }
