@@ -287,7 +287,7 @@ namespace Example
             }
             else
             {
-                Add<MoveEnemy>(go, "body", body, "speed", 4f);
+                Add<MoveEnemy>(go, "speed", 4f);
             }
             return enemy;
         }

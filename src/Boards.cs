@@ -190,12 +190,6 @@ public class Board_Pause : Board
     {
         this.PostEvent(EventID.CloseBoard, BoardID.BoardPause);
     }
-
-    public void OnPressedButtonHome()
-    {
-        Time.timeScale = 1;
-        LoadingManager.Instance.CloseScene(() => ScenesManager.LoadScene(ScenesManager.Scene.Menu));
-    }
 }
 
 /// <summary>

@@ -72,31 +72,19 @@ public class PointerManager : MonoBehaviour
 
     [SerializeField] private GameObject pointer;
 
-    private Transform target;
-
     private void Awake()
     {
         instance = this;
     }
 
-    private void Update()
-    {
-        if (target != null && pointer.activeSelf)
-        {
-            pointer.transform.position = target.position;
-        }
-    }
-
     public void SetPointer(Transform target)
     {
-        this.target = target;
         pointer.transform.position = target.position;
         pointer.SetActive(true);
     }
 
     public void HidePointer()
     {
-        target = null;
         pointer.SetActive(false);
     }
 }

@@ -10,7 +10,6 @@ public class MoveEnemy : MonoBehaviour
     public Vector3[] waypoints;
 
     [SerializeField] private float speed = 4f;
-    [SerializeField] private Transform body;
 
     private int index;
 
@@ -38,14 +37,9 @@ public class MoveEnemy : MonoBehaviour
         }
         Vector3 target = waypoints[index];
         target.z = transform.localPosition.z;
-        Vector2 way = target - transform.localPosition;
         Vector3 next = Vector2.MoveTowards(transform.localPosition, target, speed * Time.deltaTime);
         next.z = target.z;
         transform.localPosition = next;
-        if (body != null && way != Vector2.zero)
-        {
-            body.eulerAngles = new Vector3(0, 0, Mathf.Atan2(way.y, way.x) * 180 / Mathf.PI + 90);
-        }
         if (transform.localPosition == target) index++;
     }
 }

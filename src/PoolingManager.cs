@@ -28,20 +28,11 @@ public class PoolingManager : MonoBehaviour
 
     public static GameObject GetObject(int id)
     {
-        if (instance.pools.TryGetValue(id, out var pool))
+        if (instance.pools.TryGetValue(id, out var pool) && pool.Count > 0)
         {
-            while (pool.Count > 0)
-            {
-                var pooled = pool.Pop();
-                if (pooled != null) return pooled;
-            }
+            return pool.Pop();
         }
         var prefab = instance.prefabs.Find(p => p.id == id);
-        if (prefab == null)
-        {
-            Debug.LogWarning("No pooled prefab of id " + id);
-            return null;
-        }
         var obj = Instantiate(prefab.gameObject);
         obj.SetActive(false);
         return obj;
@@ -59,11 +50,11 @@ public class PoolingManager : MonoBehaviour
         var pooled = obj.GetComponent<ObjectPool>();
         obj.SetActive(false);
         obj.transform.SetParent(null);
-        if (pooled == null || instance == null) return;
         if (!instance.pools.TryGetValue(pooled.id, out var pool))
         {
             instance.pools[pooled.id] = pool = new Stack<GameObject>();
         }
+        // The outlooks pool their enemy twice (through the controller and themselves).
         if (!pool.Contains(obj)) pool.Push(obj);
     }
 }

@@ -16,7 +16,6 @@ namespace SkyWar
     public class BulletStartInfomations
     {
         public LayerMask targetLayer;
-        public float startDamage;
         public float startSpeed;
         public float startLifeTime;
         public float startSize;
@@ -25,7 +24,6 @@ namespace SkyWar
         public BulletStartInfomations(LayerMask targetLayer, float damage, float speed, float lifeTime, float size, float rotation)
         {
             this.targetLayer = targetLayer;
-            startDamage = damage;
             startSpeed = speed;
             startLifeTime = lifeTime;
             startSize = size;

@@ -18,8 +18,8 @@ namespace Facebook.Unity
     {
         public static class Canvas
         {
-            public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
-                string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
+            public static void Pay(string product, string action, int quantity, int? quantityMin, int? quantityMax,
+                string requestId, string pricepointId, string testCurrency, FacebookDelegate<IPayResult> callback)
             {
                 var raw = string.Format("{{\"product\":\"{0}\",\"action\":\"{1}\",\"quantity\":{2},\"cancelled\":true}}", product, action, quantity);
                 if (callback != null) callback(new PayResult(raw));

@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         Material _material;
 
-        public bool enabled = true;
         public string sortingLayerName = "Default";
         public int sortingOrder;
 
@@ -71,7 +70,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text;
-        public Color color = Color.white;
     }
 
     public class AudioSource : Behaviour
@@ -105,65 +103,36 @@ namespace UnityEngine
         public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
     }
 
-    /// <summary>No particles are drawn: the stream reaches startSpeed × the longest lifetime along
-    /// the object's up, and each fixed step sends OnParticleCollision(other) to the object for every
+    /// <summary>No particles are drawn: the stream reaches startSpeed × startLifetime along the
+    /// object's up, and each fixed step sends OnParticleCollision(other) to the object for every
     /// collider outside its own hierarchy that the stream crosses.</summary>
     public class ParticleSystem : Component
     {
-        MinMaxCurve lifetime = new MinMaxCurve(5, 5);
+        public float startLifetime = 5;
         public float startSpeed = 5;
 
         internal void Step()
         {
             if (!gameObject.activeInHierarchy) return;
-            Vector2 from = transform.position, to = from + (Vector2)(transform.rotation * Vector3.up) * (startSpeed * lifetime.constantMax);
+            Vector2 from = transform.position, to = from + (Vector2)(transform.rotation * Vector3.up) * (startSpeed * startLifetime);
             foreach (var hit in Physics2D.LinecastAll(from, to))
                 if (hit.transform.root != transform.root && hit.collider.Live(-1)) gameObject.SendMessage("OnParticleCollision", hit.collider.gameObject);
         }
 
-        public MainModule main { get { return new MainModule(this); } }
+        public MainModule main { get { return new MainModule(); } }
 
-        public struct MainModule
-        {
-            readonly ParticleSystem system;
-
-            internal MainModule(ParticleSystem system) { this.system = system; }
-
-            public MinMaxCurve startLifetime
-            {
-                get { return system.lifetime; }
-                set { system.lifetime = value; }
-            }
-        }
+        public struct MainModule { }
 
         public struct MinMaxCurve
         {
-            public float constantMin, constantMax;
-
-            public MinMaxCurve(float min, float max) { constantMin = min; constantMax = max; }
+            public MinMaxCurve(float min, float max) { }
         }
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 9.6f;
         public int pixelWidth = 1080, pixelHeight = 1920;
-
-        public static Camera main
-        {
-            get
-            {
-                Camera first = null;
-                foreach (var b in Runtime.behaviours)
-                    if (b is Camera c && c.isActiveAndEnabled)
-                    {
-                        if (c.tag == "MainCamera") return c;
-                        first = first ?? c;
-                    }
-                return first;
-            }
-        }
 
         /// <summary>Screen pixels (origin bottom left) to world units, for an orthographic camera.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 screen)

@@ -72,7 +72,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true, wasActive, keptOnLoad;
 
         public int layer;
-        public string tag = "Untagged";
         public Transform transform { get; }
         public GameObject gameObject { get { return this; } }
 
@@ -170,7 +169,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
@@ -193,8 +191,6 @@ namespace UnityEngine
                     Runtime.Call(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -257,11 +253,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             Runtime.invokes.RemoveAll(i => i.target == this && i.method == methodName);
-        }
-
-        public void CancelInvoke()
-        {
-            Runtime.invokes.RemoveAll(i => i.target == this);
         }
     }
 
@@ -411,7 +402,7 @@ namespace UnityEngine
 
         static GameObject Copy(GameObject original, Dictionary<object, object> map)
         {
-            var go = new GameObject(original.name) { layer = original.layer, tag = original.tag, activeSelfValue = original.activeSelfValue };
+            var go = new GameObject(original.name) { layer = original.layer, activeSelfValue = original.activeSelfValue };
             map[original] = go;
             map[original.transform] = go.transform;
             go.transform.localPosition = original.transform.localPosition;

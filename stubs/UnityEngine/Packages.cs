@@ -90,6 +90,5 @@ namespace TMPro
     public class TextMeshPro : Component
     {
         public string text;
-        public Color color = Color.white;
     }
 }

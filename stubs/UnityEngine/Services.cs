@@ -114,26 +114,19 @@ namespace UnityEngine
         public static void SetString(string key, string value) { values[key] = value; }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-    }
+    public class ScriptableObject : Object { }
 
     public static class Resources
     {
         /// <summary>A ScriptableObject from Resources/&lt;path&gt;.json beside the program, its serialized fields
-        /// filled from the JSON; a Sprite or AudioClip as a blank placeholder of that name; null where
-        /// no file exists.</summary>
+        /// filled from the JSON; null where no file exists.</summary>
         public static T Load<T>(string path) where T : Object
         {
-            if (typeof(T) == typeof(Sprite) || typeof(T) == typeof(AudioClip)) return (T)Placeholder(typeof(T), path);
             var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
             if (!File.Exists(file) || !typeof(ScriptableObject).IsAssignableFrom(typeof(T))) return null;
             using (var doc = JsonDocument.Parse(File.ReadAllText(file)))
             {
-                var asset = (T)(object)ScriptableObject.CreateInstance(typeof(T));
+                var asset = (T)Activator.CreateInstance(typeof(T), true);
                 Fill(asset, doc.RootElement);
                 asset.name = Path.GetFileName(path);
                 return asset;

@@ -54,10 +54,6 @@ namespace SkyWar.Enemy
 
         protected GameObject fxDie;
 
-        public Enemy_AirOutlook()
-        {
-        }
-
         public override void DieWhenHitPlayer()
         {
             Die(0f);
