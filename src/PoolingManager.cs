@@ -2,14 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The pool id of a pooled object's prefab.
-/// </summary>
-public class ObjectPool : MonoBehaviour
-{
-    public int id;
-}
-
-/// <summary>
 /// One in the Game scene: hands out inactive objects by pool id, reused or made from the prefab,
 /// and takes them back.
 /// </summary>
