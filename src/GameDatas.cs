@@ -7,10 +7,25 @@ using UnityEngine;
 /// </summary>
 public static class SavePrefs
 {
-    public static int GetInt(string key, int def) { return PlayerPrefs.GetInt(key, def); }
-    public static void SetInt(string key, int value) { PlayerPrefs.SetInt(key, value); }
-    public static string GetString(string key, string def) { return PlayerPrefs.GetString(key, def); }
-    public static void SetString(string key, string value) { PlayerPrefs.SetString(key, value); }
+    public static int GetInt(string key, int def)
+    {
+        return PlayerPrefs.GetInt(key, def);
+    }
+
+    public static void SetInt(string key, int value)
+    {
+        PlayerPrefs.SetInt(key, value);
+    }
+
+    public static string GetString(string key, string def)
+    {
+        return PlayerPrefs.GetString(key, def);
+    }
+
+    public static void SetString(string key, string value)
+    {
+        PlayerPrefs.SetString(key, value);
+    }
 }
 
 public static class MyLibrary
@@ -60,14 +75,17 @@ public static class GameDatas
                     SavePrefs.SetString(keyEnergyTime, DateTime.UtcNow.AddSeconds(points * period - elapsed).ToString("o"));
                 }
             }
+
             return energy;
         }
+
         set
         {
             if (value < MaxEnergy && Energy >= MaxEnergy)
             {
                 SavePrefs.SetString(keyEnergyTime, DateTime.UtcNow.ToString("o"));
             }
+
             SavePrefs.SetInt("Energy", value);
         }
     }
@@ -126,9 +144,20 @@ public static class PlayerSavedDatas
 {
     static readonly int[] defaultPlanes = { 1001, 1002, 1004 };
 
-    public static int GetPlaneSlot(int slot) { return SavePrefs.GetInt("PlaneSlot_" + slot, defaultPlanes[slot]); }
-    public static int GetDroneSlot(int slot) { return SavePrefs.GetInt("DroneSlot_" + slot, 0); }
-    public static int GetPlaneLevel(int id) { return SavePrefs.GetInt("PlaneLevel_" + id, 0); }
+    public static int GetPlaneSlot(int slot)
+    {
+        return SavePrefs.GetInt("PlaneSlot_" + slot, defaultPlanes[slot]);
+    }
+
+    public static int GetDroneSlot(int slot)
+    {
+        return SavePrefs.GetInt("DroneSlot_" + slot, 0);
+    }
+
+    public static int GetPlaneLevel(int id)
+    {
+        return SavePrefs.GetInt("PlaneLevel_" + id, 0);
+    }
 }
 
 public enum StatsInfo
@@ -157,14 +186,40 @@ public static class PlayerGetDatas
         { 1004, new PlaneStats { armor = 90, stepArmor = 9, power = 30, stepPower = 3, rate = 0.3f } },
     };
 
-    static PlaneStats Get(int id) { return planes.TryGetValue(id, out var s) ? s : new PlaneStats(); }
+    static PlaneStats Get(int id)
+    {
+        return planes.TryGetValue(id, out var s) ? s : new PlaneStats();
+    }
 
-    public static int GetTotalArmor(int id, int level) { return Get(id).armor + Get(id).stepArmor * level; }
-    public static int GetStepArmor(int id) { return Get(id).stepArmor; }
-    public static int GetTotalPower(int id, int level) { return Get(id).power + Get(id).stepPower * level; }
-    public static int GetStepPower(int id) { return Get(id).stepPower; }
-    public static float GetRateStatus(int id) { return Get(id).rate; }
-    public static int GetTotalRange(int id, int level) { return Get(id).range + Get(id).stepRange * level; }
+    public static int GetTotalArmor(int id, int level)
+    {
+        return Get(id).armor + Get(id).stepArmor * level;
+    }
+
+    public static int GetStepArmor(int id)
+    {
+        return Get(id).stepArmor;
+    }
+
+    public static int GetTotalPower(int id, int level)
+    {
+        return Get(id).power + Get(id).stepPower * level;
+    }
+
+    public static int GetStepPower(int id)
+    {
+        return Get(id).stepPower;
+    }
+
+    public static float GetRateStatus(int id)
+    {
+        return Get(id).rate;
+    }
+
+    public static int GetTotalRange(int id, int level)
+    {
+        return Get(id).range + Get(id).stepRange * level;
+    }
 }
 
 /// <summary>

@@ -40,16 +40,25 @@ namespace SkyWar.Enemy
             invulnerable = false;
         }
 
-        public override float GetStartHealth() { return startHealth; }
+        public override float GetStartHealth()
+        {
+            return startHealth;
+        }
 
-        public override float GetCurrentHealth() { return health; }
+        public override float GetCurrentHealth()
+        {
+            return health;
+        }
 
         public override void GainHealth(int amount)
         {
             health = Mathf.Min(startHealth, health + amount);
         }
 
-        public override bool IsAlive() { return health > 0; }
+        public override bool IsAlive()
+        {
+            return health > 0;
+        }
 
         public override void TakeDamage(Damager damager, bool ignoreInvincible = false)
         {
