@@ -6,6 +6,7 @@ using SkyWar.Enemy;
 using SpaceShooter.Player;
 using UnityEngine;
 using Xunit;
+using static Example.Build;
 
 namespace Game.Tests
 {

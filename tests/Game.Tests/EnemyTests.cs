@@ -9,6 +9,7 @@ using SpaceShooter.Player;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
+using static Example.Build;
 
 namespace Game.Tests
 {

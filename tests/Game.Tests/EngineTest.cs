@@ -76,13 +76,6 @@ namespace Game.Tests
             return c;
         }
 
-        protected static T Add<T>(GameObject go, params object[] fields) where T : Component
-        {
-            var c = go.AddComponent<T>();
-            for (int i = 0; i < fields.Length; i += 2) EngineHost.Set(c, (string)fields[i], fields[i + 1]);
-            return c;
-        }
-
         protected static T Get<T>(object target, string field)
         {
             for (var t = target.GetType(); t != null; t = t.BaseType)

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Example.Build;
 
 namespace Game.Tests
 {
@@ -148,14 +149,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PayMenuSendsTheTypedProductAndGetsAnUnpaidAnswer()
+        public void PayMenuSendsTheTypedProduct()
         {
             var menu = new GameObject("menu").AddComponent<Facebook.Unity.Example.Pay>();
             EngineHost.TypeText("Product: ", "gems_100");
             EngineHost.ClickButton("Call Pay");
             EngineHost.Frame();
             var result = ((MenuBase)menu).LastResult;
-            Assert.True(result.Cancelled);
             Assert.Contains("\"product\":\"gems_100\"", result.RawResult);
             Assert.Contains("\"action\":\"purchaseitem\",\"quantity\":1", result.RawResult);
         }

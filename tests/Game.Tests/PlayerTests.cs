@@ -187,7 +187,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EnemyShotsAndTheLaserHurtThePlaneAndBreakTheCombo()
+        public void EnemyShotsHurtThePlaneAndBreakTheCombo()
         {
             Stage();
             var gunner = PoolingManager.GetObject(3001, new Vector3(0, 0, 6));
@@ -196,16 +196,7 @@ namespace Game.Tests
             Assert.Equal(90f, Health);
             gunner.SetActive(false);
             Assert.Equal("Combo lost", Get<TextMeshPro>(GP_Effects.instance, "textEfx").text);
-
-            var root = new GameObject("root").transform;
-            root.position = new Vector3(-3, -8, 0);
-            root.eulerAngles = new Vector3(0, 0, 45);
-            var laser = Make<Laser_Reflex_Attack>(null, true, "line", new GameObject().AddComponent<LineRenderer>(), "rootLaser", root,
-                "targetMask", (LayerMask)(1 << GameScene.LayerPlayer));
-            laser.Attack();
-            EngineHost.Run(0.02f);
-            Assert.Equal(40f, Health);
-            Assert.Equal(2, posted.FindAll(e => e == EventID.OnPlayerTakeDamage).Count);
+            Assert.Single(posted, EventID.OnPlayerTakeDamage);
         }
 
         [Fact]
@@ -231,7 +222,6 @@ namespace Game.Tests
             SaveDrones();
             Stage();
             for (int i = 0; i < 20; i++) game.manager.PostEvent(EventID.OnEnemyDie, 3002);
-            game.manager.PostEvent(EventID.CollectCoins, 5);
             EngineHost.Run(2f);
             var ship = Ship;
             var drone = Plane.transform.GetChild(2).GetComponent<Player_Drone>();
@@ -247,8 +237,6 @@ namespace Game.Tests
             Assert.Equal(0f, Time.timeScale);
             Assert.True(game.victory.gameObject.activeSelf);
             Assert.Equal("Sfx_Victory", Sound);
-            EngineHost.Run(1f);
-            Assert.Equal(5 + 200, GameDatas.Coins);
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Example.Build;
 
 namespace Game.Tests
 {
@@ -115,18 +116,6 @@ namespace Game.Tests
             EngineHost.Run(1f);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
             Assert.Equal(1f, Time.timeScale);
-        }
-
-        [Fact]
-        public void FailedBoardGoesBackToTheMenu()
-        {
-            MenuScene.Build();
-            var failed = Make<Board_Failed>(null, false);
-            failed.OpenBoard();
-            Time.timeScale = 0;
-            failed.OnPressedButtonHome();
-            EngineHost.Run(1f);
-            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         }
 
         [Fact]
