@@ -98,8 +98,7 @@ namespace Game.Tests
             Stage(false);
             Hold(3, -2, 90);
             Assert.True(Ship.position.x > 2.5f && Ship.position.y > -2.5f);
-            var drone = Plane.transform.GetChild(2).position;
-            Assert.Equal(new[] { Ship.position.x - 3, Ship.position.y - 1 }, new[] { drone.x, drone.y }, new FloatNear());
+            Assert.True(Vector3.Distance(Ship.position + new Vector3(-3, -1, 0), Plane.transform.GetChild(2).position) < 0.1f);
             GameObject hit = null;
             var rocket = PoolingManager.GetObject(8001, new Vector3(-3, 4, 4));
             rocket.GetComponent<IBullet>().SetBullet(new BulletStartInfomations(1 << GameScene.LayerPlayer, 0, 4, 5, 1, 180));
@@ -108,12 +107,6 @@ namespace Game.Tests
             rocket.SetActive(true);
             Hold(3, -2, 240);
             Assert.Same(Ship.gameObject, hit);
-        }
-
-        private class FloatNear : IEqualityComparer<float>
-        {
-            public bool Equals(float a, float b) { return System.Math.Abs(a - b) < 0.1f; }
-            public int GetHashCode(float f) { return 0; }
         }
 
         [Fact]
