@@ -145,17 +145,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ABossArrivalKeepsThePlaneUnhurtFlyingAndFiring()
+        public void ABossArrivalHoldsThePlaneUnhurtUntilItsTimeIsOver()
         {
             Stage(false);
             var boss = PoolingManager.GetObject(5001, new Vector3(0, 0, 7));
             boss.SetActive(true);
             boss.GetComponent<IPath>().SetPath(2, Vector2.zero, 0, 0, 1);
             Hold(2, -3, 60);
-            Assert.True(Ship.position.x > 1.5f);
-            Assert.True(Ship.GetComponent<Player_Attack_1>().enabled);
+            Assert.True(Ship.position.x < 0.5f);
             Plane.GetComponent<IDamageable>().TakeDamage(new Damager(10));
             Assert.Equal(100f, Health);
+            EngineHost.Run(19f);
+            Touch(false, 2, -3);
+            Hold(2, -3, 60);
+            Assert.True(Ship.position.x > 1.5f);
         }
 
         [Fact]

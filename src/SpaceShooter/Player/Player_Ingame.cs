@@ -93,10 +93,11 @@ namespace SpaceShooter.Player
         }
 
         /// <summary>
-        /// No hurt for time seconds; the plane keeps flying and firing.
+        /// No input and no hurt for time seconds: the controls are off as ActionLockTime turns them off.
         /// </summary>
         public void ActionIgroneTime(float time)
         {
+            ActionLockTime(time);
             ActionDeployed(time);
         }
 
