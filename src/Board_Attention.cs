@@ -254,17 +254,18 @@ public class Board_Attention : Board
     /// until then the callback is held.
     /// </summary>
     private void QuitBoard() {
+        gameObject.SetActive(false);
+
         if(confirmAction != null) {
-            // The callback runs before the state is reset and the board is deactivated, so a
-            // callback that opens a new board has its callback cleared and the board hidden right
-            // after.
-            confirmAction(confirm);
+            // The board is hidden and its state reset before the callback runs, so a callback that
+            // opens a new board keeps that board and its callback.
+            Action<bool> _action = confirmAction;
+            bool _confirm = confirm;
             // Resetting confirm and the callback ensures a later close without SetBoard reports
             // nothing.
             confirm = false;
             confirmAction = null;
+            _action(_confirm);
         }
-
-        gameObject.SetActive(false);
     }
 }

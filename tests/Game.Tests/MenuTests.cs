@@ -45,6 +45,14 @@ namespace Game.Tests
             board.Escape();
             board.SendMessage("QuitBoard");
             Assert.Equal(new[] { true, false }, answers);
+
+            Board_Attention.SetBoardStatic(Attention.Question, b => Board_Attention.SetBoardStatic(Attention.Energy, answers.Add));
+            board.OnPressedButtonConfirm();
+            board.SendMessage("QuitBoard");
+            Assert.True(board.gameObject.activeSelf);
+            board.OnPressedButtonConfirm();
+            board.SendMessage("QuitBoard");
+            Assert.Equal(new[] { true, false, true }, answers);
         }
 
         [Fact]
