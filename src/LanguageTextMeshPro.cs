@@ -18,15 +18,14 @@ public class LanguageTextMeshPro : MonoBehaviour
 
 	void OnDrawGizmos()
 	{
-        // The hidden reference is stored here in the editor. Start never looks it up, so at
-        // runtime it must already be set.
+        // The hidden reference is stored here in the editor; Start looks it up again at runtime.
         this.text = this.GetComponent<TextMeshPro>();
 		this.SetText();
 	}
 
     void Start()
     {
-        // If the reference was never stored, SetText only logs a warning.
+        this.text = this.GetComponent<TextMeshPro>();
         language.LanguageManager.onChangeLanguage += this.SetText;
         this.SetText();
     }

@@ -174,12 +174,13 @@ namespace Game.Tests
         {
             var nameGo = new GameObject("name");
             var name = nameGo.AddComponent<TextMeshPro>();
-            Add<LanguageTextMeshPro>(nameGo, "text", name);
+            nameGo.AddComponent<LanguageTextMeshPro>();
             var stats = Many(4, i => new GameObject("stat" + i).AddComponent<TextMesh>());
             var popup = Make<Unlock_Plane>(null, false, "animator", new GameObject().AddComponent<Animator>(),
                 "avatar", new GameObject().AddComponent<SpriteRenderer>(), "textPlaneName", name, "listTextStats", stats,
                 "listRendererStats", Many(4, i => new GameObject().AddComponent<SpriteRenderer>()), "statSprites", Many(7, i => new Sprite()));
             SavePrefs.SetInt("PlaneLevel_1002", 2);
+            EngineHost.Frame();
             int closed = 0;
 
             popup.SetPlaneInfo(1002, null, () => closed++);
