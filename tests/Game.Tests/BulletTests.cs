@@ -110,6 +110,16 @@ namespace Game.Tests
             Assert.Equal(new[] { enemy.gameObject }, hits);
             EngineHost.Run(2f);
             Assert.Equal(2, ends);
+            var wall = Build.Node("wall", null, true, 0, 1);
+            wall.layer = GameScene.LayerEnemy;
+            Build.Add<BoxCollider2D>(wall, "size", new Vector2(2, 0.02f));
+            Build.Finish();
+            var fast = Bullet<Bullet_Sine>(DestroyTypes.Boundary);
+            fast.SetBullet(new BulletStartInfomations(1 << GameScene.LayerEnemy, 0, 12, 1, 1, 0));
+            fast.SetActions((obj, pos) => hits.Add(obj), null);
+            EngineHost.Run(0.5f, 0.1f);
+            Assert.Equal(wall, hits[1]);
+            wall.SetActive(false);
 
             var slow = Bullet<Bullet_LerpSlow>(DestroyTypes.Boundary);
             slow.SetBullet(new BulletStartInfomations(1 << GameScene.LayerEnemy, 0, 10, 1, 1, 0));
@@ -123,7 +133,7 @@ namespace Game.Tests
             Assert.Equal(0.2f, slow.transform.position.y - y, 2);
             slow.transform.position = new Vector3(-3, 2.2f, 4);
             EngineHost.Run(1f);
-            Assert.Equal(enemy.gameObject, hits[1]);
+            Assert.Equal(enemy.gameObject, hits[2]);
         }
 
         private class Shot : MonoBehaviour, IBullet, IMissile

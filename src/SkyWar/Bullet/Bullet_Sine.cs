@@ -123,7 +123,9 @@ namespace SkyWar.Bullet
             Vector2 start, end;
             for (; i < count; i++)
             {
-                start = checkPoints[i].position;
+                // Each check point sweeps from where it stood at pointStart, since the bullet
+                // has already moved this frame.
+                start = pointStart - offsets[i];
                 // Each check point's target is the new root position shifted by that point's fixed
                 // offset from the root.
                 end = pointEnd - offsets[i];
