@@ -204,6 +204,14 @@ namespace Game.Tests
             launcher.transform.position = new Vector3(0, -11, 6);
             EngineHost.Run(0.1f);
             Assert.False(launcher.gameObject.activeSelf);
+
+            Shot.fired.Clear();
+            game.manager.player = null;
+            Launcher<Gun_Rocket_Attack>(0).Attack();
+            Launcher<Tank_Rocket_Attack>(0).Init();
+            Launcher<Enemy_3215_Attack>(0);
+            EngineHost.Run(3f);
+            Assert.Empty(Shot.fired);
         }
 
         [Fact]

@@ -161,7 +161,7 @@ namespace SkyWar.Enemy
 
 		protected virtual void Shoot()
 		{
-			if (!disable)
+			if (!disable && GP_Manager.instance.player != null)
 			{
 				if (!string.IsNullOrEmpty(m_CtrlScript.GetSoundData().sfxShoot))
 					AudioManager.PlaySoundStatic(m_CtrlScript.GetSoundData().sfxShoot);

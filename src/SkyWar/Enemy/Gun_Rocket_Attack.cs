@@ -143,7 +143,7 @@ namespace SkyWar.Enemy
             else
             {
                 this.timeBarrel = Time.time + barrelRateShot;
-                if (!disable)
+                if (!disable && GP_Manager.instance.player != null)
                 {
                     if (!string.IsNullOrEmpty(m_CtrlScript.GetSoundData().sfxShoot))
                     {
@@ -167,8 +167,8 @@ namespace SkyWar.Enemy
 
                         blt.SetBullet(this.bulletStart);
                         blt.SetActions(new BLT_Action(OnBulletCollided), new BLT_Action(OnBulletDestroyed));
-                        // The pooled bullet must also carry IMissile, and the player must exist
-                        // here, since both results are used without a null check.
+                        // The pooled bullet must also carry IMissile, since it is used without a
+                        // null check.
                         bullet.GetComponent<IMissile>().SetTarget(GP_Manager.instance.player.transform, this.angle);
 
                         bullet.transform.position = this.bltPosition;
@@ -176,8 +176,8 @@ namespace SkyWar.Enemy
                         bullet.SetActive(true);
                     }
                 }
-                // The barrel index still advances while disabled, so volley timing keeps running
-                // without spawning rockets.
+                // The barrel index still advances while disabled or with no player, so volley
+                // timing keeps running without spawning rockets.
                 countBlt++;
             }
 

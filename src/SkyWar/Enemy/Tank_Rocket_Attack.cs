@@ -144,7 +144,7 @@ namespace SkyWar.Enemy
 
         protected virtual void Shoot()
         {
-            if (!disable)
+            if (!disable && GP_Manager.instance.player != null)
             {
                 if (!string.IsNullOrEmpty(m_CtrlScript.GetSoundData().sfxShoot))
                 {
@@ -166,8 +166,7 @@ namespace SkyWar.Enemy
                     blt.SetBullet(bulletStart);
                     blt.SetActions(OnBulletCollided, OnBulletDestroyed);
 
-                    // Assumes the pooled bullet also has an IMissile component, and that the
-                    // player still exists at this moment.
+                    // Assumes the pooled bullet also has an IMissile component.
                     bullet.GetComponent<IMissile>().SetTarget(GP_Manager.instance.player.transform, angle);
 
                     bullet.transform.position = bltPosition;
