@@ -245,6 +245,12 @@ namespace Game.Tests
             Kill(spider);
             EngineHost.Frame();
             Assert.True(HasChild(MapController.instance.transform, "Prefab9215(Clone)"));
+
+            UnityEngine.Object.Destroy(MapController.instance.gameObject);
+            Spawn(4001, 0, 5); // the pooled one, which met the map before
+            var walker = Spawn(4001, 2, 5);
+            EngineHost.Run(4f);
+            Assert.Equal(3f, walker.transform.position.y, 1);
         }
 
         [Fact]

@@ -192,8 +192,9 @@ namespace SkyWar.Enemy
             if (typeMove == (int)MoveType.MOVE_BASE_DELAY)
             {
                 // Adds how far the map has scrolled since GetOffsetMap, so a straight move stays
-                // on the ground. Example: map moved from 0 to -3 shifts y by -3.
-                pos.y += mapParent.position.y - yOffset;
+                // on the ground. Example: map moved from 0 to -3 shifts y by -3. With no map there
+                // is no scroll to add.
+                pos.y += mapParent != null ? mapParent.position.y - yOffset : 0;
                 pos.z = GameLayer.layerEnemyLand;
                 transform.position = pos;
             }
@@ -208,7 +209,7 @@ namespace SkyWar.Enemy
         private void GetOffsetMap()
         {
             // Attaches to the map only once, so later calls keep the same parent; if no map exists
-            // yet, mapParent stays null and the next line cannot run.
+            // yet, mapParent stays null and there is no scroll to record.
             if (mapParent == null && MapController.instance != null)
             {
                 mapParent = MapController.instance.transform;
@@ -216,7 +217,7 @@ namespace SkyWar.Enemy
             }
 
             // Records the map's position now as the reference for later scroll shifts.
-            yOffset = mapParent.position.y;
+            yOffset = mapParent != null ? mapParent.position.y : 0;
 
         }
     }
