@@ -128,6 +128,14 @@ namespace Game.Tests
             float y = diver.transform.position.y;
             EngineHost.Run(0.5f);
             Assert.Equal(y - 5, diver.transform.position.y, 0);
+
+            var plane = game.manager.player;
+            game.manager.player = null;
+            var blind = Spawn(3108, 0, 0);
+            blind.GetComponent<IMove>().SetMove(new Vector2(-1, 12), -90, 10);
+            game.manager.player = plane;
+            EngineHost.Run(2.1f);
+            Assert.Equal(-1f, blind.transform.position.x, 1);
         }
 
         [Fact]

@@ -69,10 +69,10 @@ namespace SkyWar.Enemy
 				goWarning = PoolingManager.GetObject(9005, new Vector3(-99, 9, GameLayer.layerBullet));
 				goWarning.SetActive(true);
 				goWarning.transform.position = new Vector3(target.position.x, 9, GameLayer.layerBullet);
+				// Only a shown marker tracks the player; with no player the enemy dives where it
+				// stands.
+				inCheckPlayer = true;
 			}
-			// Set even when there is no player, so Update's own null checks decide whether
-			// tracking happens.
-			inCheckPlayer = true;
 		}
 
 		private void OnMove()
