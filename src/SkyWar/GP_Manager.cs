@@ -182,8 +182,9 @@ namespace SkyWar
                 player.GetComponent<IPlayerAction>().ActionIgroneTime(1.0f);
             }
                 
-            // Asking for the plane already flying does nothing.
-            if (currentPlane != playerQueue[planeIndex])
+            // Asking for the plane already flying does nothing; a swap stopped during its delay
+            // left the old plane flying, so asking again for its plane goes on.
+            if (currentPlane != playerQueue[planeIndex] || (player != null && player.GetComponent<ObjectPool>().id != currentPlane))
             {
                 bool deployed = false;
 

@@ -142,6 +142,13 @@ namespace Game.Tests
             game.planeBar.OnPressButtonChangeTypePlayer(0);
             Hold(1, 0, 30);
             Assert.Same(first, Plane);
+
+            game.manager.PostEvent(EventID.GPChangePlanes, 1);
+            Hold(1, 0, 5);
+            game.manager.PostEvent(EventID.GPChangePlanes, 1);
+            Hold(1, 0, 30);
+            Assert.False(first.activeSelf);
+            Assert.Equal(new Vector3(3, -1, 0), Plane.transform.GetChild(3).localPosition);
         }
 
         [Fact]
