@@ -61,10 +61,10 @@ namespace language
 
 		public static string GetText(string key)
 		{
-			if(LanguageManager.languageAssets == null)
+			if(LanguageManager.languageAssets == null && !LanguageManager.allLanguageAssets.ContainsKey(LanguageManager.language))
 			{
 				// On first use this loads the saved language without changing it, which also fires
-				// onChangeLanguage.
+				// onChangeLanguage. A language already tried and found missing is not loaded again.
 				LanguageManager.language = LanguageManager.language;
 			}
 			

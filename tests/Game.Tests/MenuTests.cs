@@ -145,6 +145,14 @@ namespace Game.Tests
             EngineHost.Run(1f);
             Assert.True(menu.language == null);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+
+            int changes = 0;
+            System.Action count = () => { if (++changes < 5) language.LanguageManager.GetText("text_back"); };
+            language.LanguageManager.language = (language.Language)9;
+            language.LanguageManager.onChangeLanguage += count;
+            Assert.Equal("Back", language.LanguageManager.GetText("text_back"));
+            language.LanguageManager.onChangeLanguage -= count;
+            Assert.Equal(0, changes);
         }
 
         [Fact]
