@@ -90,6 +90,10 @@ public class Board_Energy : Board
 			// Realtime wait keeps the countdown ticking even when timeScale is zero.
 			yield return new WaitForSecondsRealtime(1f);
 		}
+
+		// Energy that fills while the board is open swaps the countdown for the recovery rate.
+		textRecoveryRate.gameObject.SetActive(true);
+		parentRecovery.SetActive(false);
 	}
 	#endregion
 }

@@ -261,8 +261,7 @@ public class Board_StageInfo : Board
 
     private void UpdateButtonPlay()
     {
-        if(GameDatas.Energy >= GetEnergyCost())
-            btnPlayRenderer.material.SetFloat("_EffectAmount", (GameDatas.Energy >= GetEnergyCost()) ? 0 : 1);
+        btnPlayRenderer.material.SetFloat("_EffectAmount", (GameDatas.Energy >= GetEnergyCost()) ? 0 : 1);
     }
 
     private int GetEnergyCost()
@@ -315,9 +314,10 @@ public class Board_StageInfo : Board
                 }
             }
         }
-        // The slot is refreshed after every attempt, so its greyed state follows the new coin and
-        // item counts.
-        UpdateItemNumber(slotIndex);
+        // Both slots are refreshed after every attempt, so their greyed states follow the new coin
+        // and item counts.
+        UpdateItemNumber(0);
+        UpdateItemNumber(1);
     }
 
     void NotEnoughGCoins()

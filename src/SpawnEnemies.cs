@@ -130,7 +130,7 @@ public class SpawnEnemies : MonoBehaviour
                         var v = Vector3.zero;
                         for (var j = 0; j < p.Length; j++)
                         {
-                            var value = float.Parse(p[j]);
+                            var value = float.Parse(p[j], System.Globalization.CultureInfo.InvariantCulture);
                             if (j == 0)
                             {
                                 v.x = value;
@@ -148,9 +148,9 @@ public class SpawnEnemies : MonoBehaviour
         }
         else
         {
-            // Text that is empty or no longer than two characters sets the list to null rather
-            // than to an empty list.
-            listPoints = null;
+            // Text that is empty or no longer than two characters gives an empty list, so that
+            // spawn gets no waypoints.
+            listPoints = new System.Collections.Generic.List<Vector3>();
         }
     }
 

@@ -97,7 +97,7 @@ namespace Game.Tests
             var spawn = Make<SpawnEnemies>(null, false, "convert", true, "listPositions1", "(1,2)|(3,4)", "listPositions2", "()");
             spawn.SendMessage("OnDrawGizmos");
             Assert.Equal(new[] { new Vector3(2, 4, 0), new Vector3(6, 8, 0) }, Get<List<Vector3>>(spawn, "listPoints1"));
-            Assert.Null(Get<List<Vector3>>(spawn, "listPoints2"));
+            Assert.Empty(Get<List<Vector3>>(spawn, "listPoints2"));
             Assert.False(Get<bool>(spawn, "convert"));
         }
 
