@@ -161,9 +161,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AdfasfaCopiesPath1030OneUnitHigher()
+        public void PathGizmoCopiesPath1030OneUnitHigher()
         {
-            var copy = Make<adfasfa>();
+            var copy = Make<PathGizmo>();
             EngineHost.Frame();
             Assert.Equal(new[] { new Vector2(-3, 1), new Vector2(0, 4), new Vector2(3, 1), new Vector2(0, -2) }, Get<Vector2[]>(copy, "listPoints"));
         }

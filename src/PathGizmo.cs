@@ -1,19 +1,18 @@
 using UnityEngine;
 
-public class adfasfa : MonoBehaviour
+public class PathGizmo : MonoBehaviour
 {
     protected Vector2[] listPoints;
 
     // Use this for initialization
     void Start()
     {
-        Vector2[] asf = null;
-        asf = PathManager.GetPathPoints(1030);
-        listPoints = new Vector2[asf.Length];
-        for (int i = 0, l = asf.Length; i < l; i++)
+        Vector2[] points = PathManager.GetPathPoints(1030);
+        listPoints = new Vector2[points.Length];
+        for (int i = 0, l = points.Length; i < l; i++)
         {
             // Each point is copied one unit higher in y, so (3, 0) becomes (3, 1).
-            listPoints[i] = asf[i] + new Vector2(0, 1);
+            listPoints[i] = points[i] + new Vector2(0, 1);
         }
     }
 
