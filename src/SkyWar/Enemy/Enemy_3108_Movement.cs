@@ -16,10 +16,6 @@ namespace SkyWar.Enemy
 		private Transform target;
 		private bool inCheckPlayer;
 
-		public Enemy_3108_Movement()
-		{
-		}
-
 		protected override void Update()
 		{
 			if (inCheckPlayer && GP_Manager.instance != null && GP_Manager.instance.player != null)
@@ -36,7 +32,7 @@ namespace SkyWar.Enemy
 		/// <summary>
 		/// Left empty so slowing effects have no effect on this enemy.
 		/// </summary>
-		public override void Slow(float fisrtSlow, float slowOver, float duration)
+		public override void Slow(float firstSlow, float slowOver, float duration)
 		{
 		}
 

@@ -7,8 +7,5 @@ namespace SkyWar.Enemy
 	/// </summary>
 	public class Enemy_3108_Outlook : Enemy_AirOutlook
 	{
-		public Enemy_3108_Outlook()
-		{
-		}
 	}
 }
