@@ -82,7 +82,7 @@ namespace SkyWar.Bullet
       }
     
       /* CHECK LIFE BULLET BEHAVIOUR */
-      if ((int) destroyType == 0)
+      if (destroyType == DestroyTypes.TimeDestroy)
       {
         if (Time.time >= lifeTime)
         {

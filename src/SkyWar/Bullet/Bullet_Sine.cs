@@ -173,7 +173,7 @@ namespace SkyWar.Bullet
                 float times = Mathf.Max(1, d / Vector2.Distance(A, B));
                 return new Vector2((B.x - A.x) * times + A.x, (B.y - A.y) * times + A.y);
             }
-            return new Vector2(0, 0);
+            return Vector2.zero;
         }
 
         protected void OnDestroyed()

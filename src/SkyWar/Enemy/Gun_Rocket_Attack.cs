@@ -166,7 +166,7 @@ namespace SkyWar.Enemy
                         this.bulletStart = new BulletStartInfomations(this.m_CtrlScript.TargetLayer, 0, this.spd, 5, 1, this.angle);
 
                         blt.SetBullet(this.bulletStart);
-                        blt.SetActions(new BLT_Action(OnBulletCollided), new BLT_Action(OnBulletDestroyed));
+                        blt.SetActions(OnBulletCollided, OnBulletDestroyed);
                         // The pooled bullet must also carry IMissile, since it is used without a
                         // null check.
                         bullet.GetComponent<IMissile>().SetTarget(GP_Manager.instance.player.transform, this.angle);

@@ -139,7 +139,7 @@ namespace SkyWar.Enemy
             this.size.y = length;
 
             // Check cho từng Area
-            Collider2D col = Physics2D.OverlapBox(center, size, angle, (int)targetMask);
+            Collider2D col = Physics2D.OverlapBox(center, size, angle, targetMask);
             // Only the first overlapping collider is returned, so two targets in one segment are
             // not both damaged in the same step.
             if (col != null && col.gameObject != null)
