@@ -224,8 +224,8 @@ namespace SkyWar.Enemy
 		protected void OnBulletCollided(GameObject obj, Vector3 pos)
 		{
 			// Damage goes to the IDamageable on the hit object's parent.
-			IDamageable controller = obj.transform.parent.GetComponent<IDamageable>();
-			if (controller != null) controller.TakeDamage(new Damager(m_CtrlScript.Power), false);
+			IDamageable damageable = obj.transform.parent.GetComponent<IDamageable>();
+			if (damageable != null) damageable.TakeDamage(new Damager(m_CtrlScript.Power), false);
 		}
 	}
 }

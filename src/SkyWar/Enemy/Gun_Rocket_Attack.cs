@@ -187,17 +187,17 @@ namespace SkyWar.Enemy
         #region Destroy
         protected void OnBulletDestroyed(GameObject obj, Vector3 pos)
         {
-            var im = PoolingManager.GetObject(9001, obj.transform.position);
-            im.SetActive(true);
+            var effect = PoolingManager.GetObject(9001, obj.transform.position);
+            effect.SetActive(true);
         }
 
         protected void OnBulletCollided(GameObject obj, Vector3 pos)
         {
             // Damage goes to the hit collider's parent, so hit collider objects need a parent.
-            IDamageable dame = obj.transform.parent.GetComponent<IDamageable>();
-            if (dame != null)
+            IDamageable damageable = obj.transform.parent.GetComponent<IDamageable>();
+            if (damageable != null)
             {
-                dame.TakeDamage(new Damager(this.m_CtrlScript.Power), false);
+                damageable.TakeDamage(new Damager(this.m_CtrlScript.Power), false);
             }
         }
         #endregion

@@ -155,10 +155,10 @@ namespace SkyWar.Enemy
         /// </summary>
         protected void OnBulletCollided(Collider2D obj)
         {
-            IDamageable dame = obj.transform.parent.GetComponent<IDamageable>();
-            if (dame != null)
+            IDamageable damageable = obj.transform.parent.GetComponent<IDamageable>();
+            if (damageable != null)
             {
-                dame.TakeDamage(new Damager(this.dmg), false);
+                damageable.TakeDamage(new Damager(this.dmg), false);
             }
         }
         #endregion
@@ -221,13 +221,12 @@ namespace SkyWar.Enemy
             // needed.
             if (width == 0) return pointA;
 
-            Vector2 vector2 = Vector2.zero;
-            vector2 += pointB - pointA;
-            vector2.Normalize();
+            Vector2 direction = pointB - pointA;
+            direction.Normalize();
             // Rotating the unit direction by 90 degrees counter-clockwise gives the side to offset
             // toward; a negative width offsets the other way.
-            Vector2 vector22 = new Vector2(-vector2.y, vector2.x);
-            return pointA + (vector22 * width);
+            Vector2 normal = new Vector2(-direction.y, direction.x);
+            return pointA + (normal * width);
         }
         #endregion
 

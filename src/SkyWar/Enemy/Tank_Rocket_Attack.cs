@@ -212,10 +212,10 @@ namespace SkyWar.Enemy
         protected void OnBulletCollided(GameObject obj, Vector3 pos)
         {
             // The collided object is expected to have a parent that carries the IDamageable.
-            var damageble = obj.transform.parent.GetComponent<IDamageable>();
-            if (damageble != null)
+            var damageable = obj.transform.parent.GetComponent<IDamageable>();
+            if (damageable != null)
             {
-                damageble.TakeDamage(new Damager(m_CtrlScript.Power), false);
+                damageable.TakeDamage(new Damager(m_CtrlScript.Power), false);
             }
         }
     }

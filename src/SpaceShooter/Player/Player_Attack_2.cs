@@ -46,7 +46,7 @@ namespace SpaceShooter.Player
         /// <summary>
         /// The query fills at most 15 colliders; any beyond that are ignored.
         /// </summary>
-        private Collider2D[] resuftCols = new Collider2D[15];
+        private Collider2D[] resultCols = new Collider2D[15];
 
         private ParticleSystem.MainModule mainPS;
 
@@ -85,10 +85,10 @@ namespace SpaceShooter.Player
         {
             var damageable = other.GetComponent<IDamageable>();
             // Burn and direct damage both apply on every collision, using the same value.
-            var bugger = other.GetComponent<IBurn>();
-            if (bugger != null)
+            var burnable = other.GetComponent<IBurn>();
+            if (burnable != null)
             {
-                bugger.Burn(Player_Ingame.IsPowerUp ? damagePowerUp : 
+                burnable.Burn(Player_Ingame.IsPowerUp ? damagePowerUp : 
                                                         damageNormal, 0.6f, 3);
             }
 
@@ -105,7 +105,7 @@ namespace SpaceShooter.Player
         {
             // The search is centred on this transform, but distances are measured from
             // parentRotate.
-            var found = Physics2D.OverlapCircleNonAlloc(transform.position, checkRange, resuftCols, targetLayer);
+            var found = Physics2D.OverlapCircleNonAlloc(transform.position, checkRange, resultCols, targetLayer);
 
             // Starting at the range admits only hits within it, and `>=` lets a later collider at
             // an equal distance win.
@@ -114,21 +114,21 @@ namespace SpaceShooter.Player
 
             for (int i = 0; i < found; i++)
             {
-                if (resuftCols[i] != null)
+                if (resultCols[i] != null)
                 {
                     var distance = Vector2.Distance(
                         parentRotate.position,
-                        resuftCols[i].transform.position);
+                        resultCols[i].transform.position);
 
                     // Looks for IAlive on parents, so colliders on an enemy's child objects still
                     // count.
-                    var script = resuftCols[i].GetComponentInParent<IAlive>();
+                    var script = resultCols[i].GetComponentInParent<IAlive>();
                     if (minDistance >= distance 
                         && script != null
                         && script.IsAlive())
                     {
                         minDistance = distance;
-                        target = resuftCols[i].transform;
+                        target = resultCols[i].transform;
                     }
                 }
                 else
