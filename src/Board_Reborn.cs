@@ -150,20 +150,20 @@ public class Board_Reborn : Board
 
         // Animation target is clamped to between 0 and one step short of the default time, drawn
         // in about 50 steps.
-        float p1 = GP_Debug.instance.GetTimeGame();
-        float p2 = GP_Debug.instance.timeGameDefault;
-        float step = p2 / 50f;
+        float timePlayed = GP_Debug.instance.GetTimeGame();
+        float timeDefault = GP_Debug.instance.timeGameDefault;
+        float step = timeDefault / 50f;
         // точка 1..1
-        p1 = Mathf.Min(p1, (p2 - step));
-        p1 = Mathf.Max(p1, 0f);
+        timePlayed = Mathf.Min(timePlayed, (timeDefault - step));
+        timePlayed = Mathf.Max(timePlayed, 0f);
         float t = 0.0f;
         float x;
-        while (t < p1)
+        while (t < timePlayed)
         {
-            t = Mathf.Min(p1, t + step);
-            // Width 4.4 is the full bar length: with p2 50 and t 25 the fill and handle sit at
-            // 2.2.
-            x = (t / p2) * 4.4f;
+            t = Mathf.Min(timePlayed, t + step);
+            // Width 4.4 is the full bar length: with timeDefault 50 and t 25 the fill and handle
+            // sit at 2.2.
+            x = (t / timeDefault) * 4.4f;
             sliderRenderer.size = new Vector2(x, sliderRenderer.size.y);
             handleObj.localPosition = new Vector3(x, handleObj.localPosition.y, handleObj.localPosition.z);
             // Realtime waits keep the animation and countdown running even while the game time

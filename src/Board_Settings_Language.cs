@@ -41,10 +41,10 @@ public class Board_Settings_Language : MonoBehaviour
         // The child's sibling index is the index into listItemLanguage, so rows under parentItems
         // must stay in list order with nothing else placed before them.
         int index = btn.GetSiblingIndex();
-        var bb = listItemLanguage[index].language;
-        if (bb != defaultLanguage)
+        var chosen = listItemLanguage[index].language;
+        if (chosen != defaultLanguage)
         {
-            defaultLanguage = bb;
+            defaultLanguage = chosen;
             btnCurrent.GetComponent<ItemLanguageScript>().SetColor(deactiveColor);
             btn.GetComponent<ItemLanguageScript>().SetColor(activeColor);
             btnCurrent = btn;

@@ -505,8 +505,7 @@ namespace SkyWar
                 GameDatas.Gems -= GameBalance.CostReborn;
             }
 
-            GameObject fx = null;
-            fx = PoolingManager.GetObject(9012);
+            GameObject fx = PoolingManager.GetObject(9012);
             fx.SetActive(true);
             
             // Relies on the dead player object still being assigned; its first child gives the

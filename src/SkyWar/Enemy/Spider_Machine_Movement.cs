@@ -158,8 +158,7 @@ namespace SkyWar.Enemy
 
             width = pathOffset;
 
-            Vector2[] points = null;
-            points = PathManager.GetPathPoints(idPath);
+            Vector2[] points = PathManager.GetPathPoints(idPath);
 
             this.step = spd;
             listPoints = new Vector2[points.Length];
