@@ -42,10 +42,6 @@ namespace SpaceShooter.Player
                 playerQueue[0] = GP_Manager.tryId;
             }
 
-            if (parentPlayers.childCount != 3)
-            { 
-            }
-
             OnPressButtonChangeTypePlayer(0);
         }
 

@@ -122,7 +122,7 @@ namespace SpaceShooter.Player
             {
                 position = (Vector3)obj;
                 velX = 0;
-                playerIngame.rotation = Quaternion.Euler(0, 0, 0);
+                playerIngame.rotation = Quaternion.identity;
                 ReleasePlayer();
             }
         }
